@@ -1,0 +1,80 @@
+using System;
+using System.Drawing;
+using System.IO;
+
+using Foundation;
+using UIKit;
+using System.Runtime.CompilerServices;
+
+namespace Shell.Classes
+{
+	public class DownloadUpdateController : UIViewController
+	{
+		public string UpdateURL;
+
+		public DownloadUpdateController(string appUpdateURL)
+		{
+			UpdateURL = appUpdateURL;
+		}
+
+		public override void ViewDidLoad()
+		{
+			base.ViewDidLoad();
+
+			this.NavigationController.NavigationBarHidden = false;
+			this.NavigationController.Title = "Update Available";
+
+			this.CreateUI();
+		}
+
+
+		private void CreateUI()
+		{
+			UILabel lblMessage = new UILabel();
+			lblMessage.Text = "A newer version of the app is available. Please update to use the app.";
+			lblMessage.Font = UIFont.FromName(".SFNSText-Light", 15);
+			lblMessage.Lines = 2;
+			lblMessage.LineBreakMode = UILineBreakMode.WordWrap;
+			lblMessage.Frame = new RectangleF(new PointF(10, 20), new SizeF(260, 50));
+			this.View.AddSubview(lblMessage);
+
+			UIButton btnClick = new UIButton(new RectangleF(new PointF(10, 80), new SizeF(260, 40)));
+			btnClick.SetTitle("Click here to update", UIControlState.Normal);
+			btnClick.SetTitleColor(UIColor.FromRGB(51, 181, 229), UIControlState.Normal);
+			this.View.AddSubview(btnClick);
+
+			UIButton btnExitApp = new UIButton(new RectangleF(new PointF(10, 130), new SizeF(260, 30)));
+			btnExitApp.SetTitle("Exit app", UIControlState.Normal);
+			btnExitApp.SetTitleColor(UIColor.FromRGB(51, 181, 229), UIControlState.Normal);
+			this.View.AddSubview(btnExitApp);
+		}
+
+		private void OnUpdateClicked(object sender, EventArgs e)
+		{
+			NSUrlSessionConfiguration defaultSessionConfiguration = NSUrlSessionConfiguration.DefaultSessionConfiguration;
+			defaultSessionConfiguration.TimeoutIntervalForRequest = 300;
+			defaultSessionConfiguration.TimeoutIntervalForResource = 300;
+			defaultSessionConfiguration.HTTPMaximumConnectionsPerHost = 4;
+
+			BackgroundDownloadTaskDelegate btDelegate = new BackgroundDownloadTaskDelegate();
+			NSUrlSession session = NSUrlSession.FromConfiguration(defaultSessionConfiguration, btDelegate, null);
+			NSUrlSessionDownloadTask dowTask = session.CreateDownloadTask(NSUrlRequest.FromUrl(new NSUrl("http://203.0.113.10:10301/app/OSPlusApp_pkg.ipa")));
+
+			if (!File.Exists(Global.FileManager.DocumentsDirectory + @"/_Backup_/"))
+			{
+				Directory.CreateDirectory(Global.FileManager.DocumentsDirectory + @"/_Backup_/");
+			}
+			if (!File.Exists(Global.FileManager.DocumentsDirectory + @"/_Backup_/" + Globals.UpdateFolder))
+			{
+				Directory.CreateDirectory(Global.FileManager.DocumentsDirectory + @"/_Backup_/" + Globals.UpdateFolder);
+			}
+
+			foreach (string file_path in Directory.GetFiles(Global.FileManager.DocumentsDirectory + @"/_Backup_/" + Globals.UpdateFolder, "*.ipa"))
+			{
+				File.Delete(file_path);
+			}
+			dowTask.Resume();
+		}
+
+	}
+}

@@ -1,0 +1,26 @@
+using UIKit;
+using CoreGraphics;
+using Shell.Classes;
+using System.Runtime.CompilerServices;
+
+namespace Shell.Classes
+{
+	public class ImageViewController : UIViewController
+	{
+		private UIImageView imageBarcode;
+
+		public ImageViewController ()
+		{
+		}
+
+		public override void ViewDidLoad ()
+		{
+			base.ViewDidLoad ();
+
+			this.imageBarcode = new UIImageView (UIImage.FromFile ("media/image/no-internet.jpg"));
+			this.imageBarcode.Frame = new CGRect (0f, 130, 320f, 320f);
+
+			this.View.AddSubview (this.imageBarcode);
+		}
+    }
+}

@@ -1,0 +1,16 @@
+/*
+ * Carries one passcode for a single sign-on request, set write-only.
+ */
+namespace ALDEREL.Framework
+{
+	public class SSORequest
+	{ 
+		private string _Passcode;
+
+		public string Passcode {
+			set {
+				_Passcode = value;
+			}
+		}
+	}
+}

@@ -1,0 +1,31 @@
+/*
+ * Carries the user ID, password and dealer code for single sign-on, each stored through a
+ * write-only setter.
+ */
+namespace ALDEREL.Framework
+{
+	public class SSOResponse
+	{
+		private string _UserID;
+		private string _Password;
+		private string _DealerCode;
+
+		public string UserID {
+			set { 
+				_UserID = value;
+			}
+		}
+
+		public string Password {
+			set {
+				_Password = value;
+			}
+		}
+
+		public string DealerCode {
+			set {
+				_DealerCode = value;
+			}
+		}
+	}
+}

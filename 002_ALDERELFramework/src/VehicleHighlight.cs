@@ -1,0 +1,50 @@
+/*
+ * Bundles a Vehicle with its model-level and VIN-level feature lists, its specifications and a
+ * linked ExternalAppInfo. Each part is assigned by reference through a write-only setter.
+ */
+namespace ALDEREL.Framework
+{
+	using System.Collections.Generic;
+
+	public class VehicleHighlight
+	{
+		private Vehicle _BaseInfo;
+		/// <summary>
+		/// These fields carry no access modifier, so they are private by default in C#.
+		/// </summary>
+		List<VehicleFeature> _ModelFeatures;
+		List<VehicleFeature> _VINFeatures;
+		List<VehicleSpec> _Specs;
+		ExternalAppInfo _ExternalApp;
+
+		public Vehicle BaseInfo {
+			set {
+				_BaseInfo = value;
+			}
+		}
+
+		public List<VehicleFeature> ModelFeatures {
+			set {
+				_ModelFeatures = value;
+			}
+		}
+
+		public List<VehicleFeature> VINFeatures {
+			set {
+				_VINFeatures = value;
+			}
+		}
+
+		public List<VehicleSpec> Specs {
+			set {
+				_Specs = value;
+			}
+		}
+
+		public ExternalAppInfo ExternalApp {
+			set {
+				_ExternalApp = value;
+			}
+		}
+	}
+}

@@ -1,0 +1,31 @@
+/*
+ * Holds one specification as category, name and value strings, each set through a write-only
+ * setter.
+ */
+namespace ALDEREL.Framework
+{
+	public class VehicleSpec
+	{
+		private string _Category;
+		private string _Name;
+		private string _Value;
+
+		public string Category {
+			set {
+				_Category = value;
+			}
+		}
+
+		public string Name {
+			set {
+				_Name = value;
+			}
+		}
+
+		public string Value {
+			set {
+				_Value = value;
+			}
+		}
+	}
+}
