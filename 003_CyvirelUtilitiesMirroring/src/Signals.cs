@@ -93,6 +93,11 @@ namespace Cyvirel.Utilities.Mirroring {
             public TimeSpan DiscoveryMessageResendDelay { get; set; }
             public int TcpConnectionRetryCount { get; set; }
             public Action<string> MessageListener { get; set; }
+            /// <summary>
+            /// This client's UDP listen port (0: the server's port) and where discovery goes.
+            /// </summary>
+            public int LocalPort { get; set; }
+            public IPAddress DiscoveryAddress { get; set; } = IPAddress.Broadcast;
         }
     }
 

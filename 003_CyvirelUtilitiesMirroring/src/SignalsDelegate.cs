@@ -47,7 +47,8 @@ namespace Cyvirel.Utilities.Mirroring {
 
             // Config values are copied here, so changing the Config object afterwards does not
             // affect these states.
-            _discoveryState = new DiscoveryState(appId, serverName, port, config.DiscoveryTimeout, config.DiscoveryMessageResendDelay);
+            _messageQueue = new TcpMessageQueue();
+            _discoveryState = new DiscoveryState(appId, serverName, port, config.DiscoveryTimeout, config.DiscoveryMessageResendDelay, config.LocalPort > 0 ? config.LocalPort : port, config.DiscoveryAddress);
             _connectingState = new ConnectingState(_messageQueue);
             _udpFallbackState = new UdpFallbackState();
             // Entering the error state calls UdpFallbackMessage with that state's ErrorMessage.
@@ -63,17 +64,31 @@ namespace Cyvirel.Utilities.Mirroring {
         }
 
         /// <summary>
-        /// Called by states through SendMessage; the text is parsed as a server connection
-        /// description whose ipAddress and port become the RemoteEndPoint kept on the discovery
-        /// state.
+        /// Called by states through SendMessage. Connection progress and errors move the machine or
+        /// go to the client; any other text is parsed as a server connection description whose
+        /// ipAddress and port become the RemoteEndPoint kept on the discovery state.
         /// </summary>
         public override void HandleMessage(string message) {
+            if (message == CONNECTION_ESTABLISHED && CurrentState == _connectingState) {
+                TransitionToState(_connectedState);
+                return;
+            }
+            if (message == CONNECTION_ESTABLISHED || message == CLIENT_DISCONNECTED) {
+                _messageListener?.Invoke(message);
+                return;
+            }
+            if (message == DISCOVERY_FAILED || message == CONNECTION_FAILED) {
+                _errorState.ErrorMessage = message;
+                TransitionToState(_errorState);
+                return;
+            }
             // try to deserialize message.
             // - only supported message at this point is connection from client.
             var serverConnectionMessage = MessageReader.DeserializeMessage(message);
             // IPAddress.Parse throws FormatException for text that is not an IP address, leaving
             // the method before any transition or listener call.
             _discoveryState.RemoteEndPoint = new IPEndPoint(IPAddress.Parse(serverConnectionMessage.ipAddress), serverConnectionMessage.port);
+            _messageQueue.RemoteEndPoint = _discoveryState.RemoteEndPoint;
             // Runs the discovery state's exit hook, then the connecting state's enter hook, before
             // the listener is told.
             TransitionToState(_connectingState);
@@ -103,19 +118,33 @@ namespace Cyvirel.Utilities.Mirroring {
             BroadcastSignal(MessageWriter.CreateHeartbeatMessage());
         }
 
+        // Over TCP once connected; over UDP to the server when the TCP connection failed.
         private void BroadcastSignal(string signal) {
+            if (CurrentState == _connectedState) {
+                _messageQueue.Enqueue(signal);
+                _messageQueue.Flush();
+            }
+            else if (CurrentState == _udpFallbackState) {
+                _discoveryState.Broadcast(signal);
+            }
         }
 
+        // The error goes to the client; a failed TCP connection leaves the UDP fallback in use.
         private void UdpFallbackMessage(String message) {
+            _messageListener?.Invoke(message);
+            if (message == CONNECTION_FAILED) {
+                TransitionToState(_udpFallbackState);
+            }
         }
 
         /// <summary>
-        /// Only the discovery state is disposed here; the other states are left as they are.
+        /// Frees the discovery state's sockets and the queue's connection.
         /// </summary>
         public void Dispose() {
             if (_discoveryState != null) {
                 _discoveryState.Dispose();
             }
+            _messageQueue.Dispose();
         }
     }
 }

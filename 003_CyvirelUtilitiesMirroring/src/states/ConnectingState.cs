@@ -1,7 +1,7 @@
 /*
  * Holds the TCP connecting phase: it keeps the message queue it was given and an attempt limit
- * that SignalsDelegate sets from Config.TcpConnectionRetryCount; its enter and exit hooks do
- * nothing.
+ * that SignalsDelegate sets from Config.TcpConnectionRetryCount. Entering connects the queue to its
+ * remote endpoint and reports CONNECTION_ESTABLISHED or CONNECTION_FAILED to the machine.
  */
 using System.Net.Sockets;
 using Cyvirel.Utilities.Common.networking;
@@ -21,7 +21,9 @@ namespace Cyvirel.Utilities.Mirroring.states {
         }
 
         public override void OnEnterState() {
-            
+            _messageQueue.ConnectionRetryCount = ConnectionAttemptsBeforeError;
+            _messageQueue.Connect();
+            SendMessage(_messageQueue.IsConnected ? Signals.CONNECTION_ESTABLISHED : SignalsDelegate.CONNECTION_FAILED);
         }
 
         public override void OnExitState() {

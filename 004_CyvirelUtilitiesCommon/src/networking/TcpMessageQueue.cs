@@ -11,7 +11,7 @@ using System.Net.Sockets;
 using System.Text;
 
 namespace Cyvirel.Utilities.Common.networking {
-    public class TcpMessageQueue {
+    public class TcpMessageQueue : System.IDisposable {
         private int _retryCount;
         private TcpClient _tcpClient;
         private ConcurrentQueue<string> _messageQueue;
@@ -24,11 +24,12 @@ namespace Cyvirel.Utilities.Common.networking {
         }
 
         public void Connect() {
-            _tcpClient = new TcpClient();
             // With ConnectionRetryCount left at 0 no attempt is made, so GetStream in Flush throws
-            // and that Flush sends nothing.
+            // and that Flush sends nothing. Each attempt takes a fresh client, since a socket is not
+            // reusable after a failed connect on every platform.
             for (var i = 0; i < ConnectionRetryCount; i++) {
                 try {
+                    _tcpClient = new TcpClient();
                     _tcpClient.Connect(RemoteEndPoint);
                     break;
                 }
@@ -38,8 +39,14 @@ namespace Cyvirel.Utilities.Common.networking {
             }
         }
 
+        public bool IsConnected => _tcpClient != null && _tcpClient.Connected;
+
         public void Disconnect() {
-            _tcpClient.Close();
+            _tcpClient?.Close();
+        }
+
+        public void Dispose() {
+            Disconnect();
         }
 
         public void Enqueue(string message) {

@@ -49,6 +49,10 @@ namespace Cyvirel.Utilities.Common.networking {
         public TimeSpan RetryDelay { private get; set; }
         public int RetryCount { get; set; }
         public bool IsStarted { get; private set; }
+        /// <summary>
+        /// Where broadcasts and rebroadcasts go; runs on one machine point it at 127.0.0.1.
+        /// </summary>
+        public IPAddress BroadcastAddress { get; set; } = IPAddress.Broadcast;
 
         public UdpMessenger(int localListenPort, int remoteListenPort, string serverName, string targetServerName) {
             RetryDelay = TimeSpan.FromSeconds(30);
@@ -97,6 +101,7 @@ namespace Cyvirel.Utilities.Common.networking {
                 }
             }
             catch (Exception ex) when (ex is IOException || ex is FormatException || ex is ArgumentException) {
+                _errorHandler?.Invoke();
                 return;
             }
 
@@ -133,7 +138,7 @@ namespace Cyvirel.Utilities.Common.networking {
             var buffer = message.ToBytes();
             // The buffer is passed as task state and sent on a background task, so this method
             // returns before the datagram is sent.
-            Task.Factory.StartNew(messageBuffer => _sender.Send(messageBuffer as byte[], (messageBuffer as byte[]).Length, new IPEndPoint(IPAddress.Broadcast, _remoteListenPort)), buffer);
+            Task.Factory.StartNew(messageBuffer => _sender.Send(messageBuffer as byte[], (messageBuffer as byte[]).Length, new IPEndPoint(BroadcastAddress, _remoteListenPort)), buffer);
         }
 
         private void ResendOverdueMessages() {
@@ -158,7 +163,12 @@ namespace Cyvirel.Utilities.Common.networking {
             message.RetryCount++;
             message.Timestamp = DateTime.Now;
             var buffer = message.ToBytes();
-            _sender.Send(buffer, buffer.Length, new IPEndPoint(IPAddress.Broadcast, _remoteListenPort));
+            try {
+                _sender.Send(buffer, buffer.Length, new IPEndPoint(BroadcastAddress, _remoteListenPort));
+            }
+            catch (SocketException) {
+                _errorHandler?.Invoke();
+            }
         }
 
         private void SendAck(Message message, IPEndPoint remoteEndPoint) {
