@@ -13,27 +13,45 @@ namespace ALDEREL.Framework
 		private string _URL;
 
 		public string ID {
+			get { return _ID; }
 			set {
 				_ID = value;
 			}
 		}
 
 		public string Version {
+			get { return _Version; }
 			set {
 				_Version = value;
 			}
 		}
 
 		public string URL {
+			get { return _URL; }
 			set {
 				_URL = value;
 			}
 		}
 
-		public void ReadXml(XmlReader reader) { 
+		public System.Xml.Schema.XmlSchema GetSchema() {
+			return null;
+		}
+
+		public void ReadXml(XmlReader reader) {
+			XmlData.ReadElements(reader, name => {
+				switch (name) {
+					case "ID": _ID = reader.ReadElementContentAsString(); break;
+					case "Version": _Version = reader.ReadElementContentAsString(); break;
+					case "URL": _URL = reader.ReadElementContentAsString(); break;
+					default: reader.Skip(); break;
+				}
+			});
 		} 
 
-		public void WriteXml(XmlWriter writer) { 
+		public void WriteXml(XmlWriter writer) {
+			writer.WriteElementString("ID", System.Convert.ToString(_ID, System.Globalization.CultureInfo.InvariantCulture));
+			writer.WriteElementString("Version", System.Convert.ToString(_Version, System.Globalization.CultureInfo.InvariantCulture));
+			writer.WriteElementString("URL", System.Convert.ToString(_URL, System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 }

@@ -25,66 +25,77 @@ namespace ALDEREL.Framework
 		private string _iOSAppID;
 
 		public int BrandID {
+			get { return _BrandID; }
 			set {
 				_BrandID = value;
 			}
 		}
 
 		public int FamilyID {
+			get { return _FamilyID; }
 			set {
 				_FamilyID = value;
 			}
 		}
 
 		public string AID {
+			get { return _AID; }
 			set {
 				_AID = value;
 			}
 		}
 
 		public string CCode {
+			get { return _CCode; }
 			set {
 				_CCode = value;
 			}
 		}
 
 		public string LLP {
+			get { return _LLP; }
 			set {
 				_LLP = value;
 			}
 		}
 
 		public string ButtonText {
+			get { return _ButtonText; }
 			set {
 				_ButtonText = value;
 			}
 		}
 
 		public string Text {
+			get { return _Text; }
 			set {
 				_Text= value;
 			}
 		}
 
 		public string URL {
+			get { return _URL; }
 			set {
 				_URL = value;
 			}
 		}
 
 		public string AndroidURL {
+			get { return _AndroidURL; }
 			set {
 				_AndroidURL = value;
 			}
 		}
 
 		public string AndroidAppID {
+			get { return _AndroidAppID; }
 			set {
 				_AndroidAppID = value;
 			}
 		}
 
 		public string iOSAppID {
+			get { return _iOSAppID; }
 			set {
 				_iOSAppID = value;
 			}

@@ -8,6 +8,7 @@ namespace ALDEREL.Framework
 		private string _Passcode;
 
 		public string Passcode {
+			get { return _Passcode; }
 			set {
 				_Passcode = value;
 			}

@@ -11,18 +11,21 @@ namespace ALDEREL.Framework
 		private string _DealerCode;
 
 		public string UserID {
+			get { return _UserID; }
 			set { 
 				_UserID = value;
 			}
 		}
 
 		public string Password {
+			get { return _Password; }
 			set {
 				_Password = value;
 			}
 		}
 
 		public string DealerCode {
+			get { return _DealerCode; }
 			set {
 				_DealerCode = value;
 			}

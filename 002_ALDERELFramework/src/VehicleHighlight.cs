@@ -18,30 +18,35 @@ namespace ALDEREL.Framework
 		ExternalAppInfo _ExternalApp;
 
 		public Vehicle BaseInfo {
+			get { return _BaseInfo; }
 			set {
 				_BaseInfo = value;
 			}
 		}
 
 		public List<VehicleFeature> ModelFeatures {
+			get { return _ModelFeatures; }
 			set {
 				_ModelFeatures = value;
 			}
 		}
 
 		public List<VehicleFeature> VINFeatures {
+			get { return _VINFeatures; }
 			set {
 				_VINFeatures = value;
 			}
 		}
 
 		public List<VehicleSpec> Specs {
+			get { return _Specs; }
 			set {
 				_Specs = value;
 			}
 		}
 
 		public ExternalAppInfo ExternalApp {
+			get { return _ExternalApp; }
 			set {
 				_ExternalApp = value;
 			}

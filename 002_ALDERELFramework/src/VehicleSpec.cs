@@ -11,18 +11,21 @@ namespace ALDEREL.Framework
 		private string _Value;
 
 		public string Category {
+			get { return _Category; }
 			set {
 				_Category = value;
 			}
 		}
 
 		public string Name {
+			get { return _Name; }
 			set {
 				_Name = value;
 			}
 		}
 
 		public string Value {
+			get { return _Value; }
 			set {
 				_Value = value;
 			}
