@@ -110,9 +110,10 @@ namespace Cyvirel.Utilities.Common.networking {
             }
             else {
                 // The reply reuses the received Id, which lets the original sender match it in
-                // AckReceived.
+                // AckReceived. SendAck turns the signal into "ACK", so the listener gets it first.
+                var signal = message.Signal;
                 SendAck(message, remoteEndPoint);
-                _messageListener?.Invoke(message.Signal, remoteEndPoint);
+                _messageListener?.Invoke(signal, remoteEndPoint);
             }
         }
 

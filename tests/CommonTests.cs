@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Xml;
+using ALDEREL.Framework;
+using Cyvirel.Utilities.Common.networking;
+using Cyvirel.Utilities.Common.serialization;
+using Cyvirel.Utilities.Common.tasks;
+using Cyvirel.Utilities.Mirroring;
+using Xunit;
+
+public class CommonTests
+{
+    [Fact]
+    public void UdpMessengerTargetAcksAndCallbackGetsPeer()
+    {
+        var a = new UdpMessenger(47101, 47102, "a", "b") { BroadcastAddress = IPAddress.Loopback };
+        var b = new UdpMessenger(47102, 47101, "b", "a") { BroadcastAddress = IPAddress.Loopback };
+        var got = new TaskCompletionSource<string>();
+        var acked = new TaskCompletionSource<IPEndPoint>();
+        b.SetMessageListener((signal, ep) => got.TrySetResult(signal));
+        a.Start(); b.Start();
+        try
+        {
+            a.BroadcastMessage("app", "b", "hello", true, ep => acked.TrySetResult(ep));
+            Assert.True(got.Task.Wait(5000));
+            Assert.Equal("hello", got.Task.Result);
+            Assert.True(acked.Task.Wait(5000));
+            Assert.Equal(IPAddress.Loopback, acked.Task.Result.Address);
+        }
+        finally { a.Stop(); b.Stop(); }
+    }
+
+    [Fact]
+    public void TcpQueueDeliversLinesInOrder()
+    {
+        var server = new TcpServer(47110);
+        var lines = new BlockingCollection<string>();
+        server.SetMessageListener((line, ep) => lines.Add(line));
+        server.Start();
+        try
+        {
+            var queue = new TcpMessageQueue { ConnectionRetryCount = 3, RemoteEndPoint = new IPEndPoint(IPAddress.Loopback, 47110) };
+            queue.Enqueue("one"); queue.Enqueue("two");
+            queue.Flush();
+            Assert.True(lines.TryTake(out var first, 5000));
+            Assert.True(lines.TryTake(out var second, 5000));
+            Assert.Equal(new[] { "one", "two" }, new[] { first, second });
+        }
+        finally { server.Stop(); }
+    }
+
+    class Call : IAsyncCall
+    {
+        public object Value; public bool Answer;
+        public void Complete(Action<object> callback) { if (Answer) Task.Run(() => callback(Value)); }
+    }
+
+    [Fact]
+    public async Task ToTaskGivesResultOrNullOnTimeout()
+    {
+        var utils = new TaskUtils();
+        Assert.Equal(42, await utils.ToTask(new Call { Value = 42, Answer = true }, 5));
+        Assert.Null(await utils.ToTask(new Call(), 1));
+    }
+
+    [Fact]
+    public void ConnectionMessageReadsBackAndOtherTextIsRefused()
+    {
+        var message = MessageReader.DeserializeMessage(MessageWriter.CreateServerConnectionMessage("127.0.0.1", 5000));
+        Assert.Equal("127.0.0.1", message.ipAddress);
+        Assert.Equal(5000, message.port);
+        Assert.Throws<FormatException>(() => MessageReader.DeserializeMessage(MessageWriter.CreateResumeMessage()));
+    }
+
+    [Fact]
+    public void DiscoveryWithoutServerReportsDiscoveryFailed()
+    {
+        var events = new BlockingCollection<string>();
+        var config = new Signals.Config { DiscoveryTimeout = TimeSpan.FromMilliseconds(500), DiscoveryMessageResendDelay = TimeSpan.FromMilliseconds(100), LocalPort = 47121, DiscoveryAddress = IPAddress.Loopback, MessageListener = events.Add };
+        using (var signals = new Signals("app", "screen", 47120, config))
+        {
+            Assert.True(events.TryTake(out var e, 5000));
+            Assert.Equal(Signals.DISCOVERY_FAILED, e);
+        }
+    }
+
+    [Fact]
+    public void BrandWithModelsRoundTripsThroughXml()
+    {
+        var brand = new Brand { ID = 7, Name = "North", Code = "N", Models = new List<Model> { new Model { Name = "Ridge", IsTruck = true, Year = 2024 } } };
+        string Write(Brand b)
+        {
+            var sw = new StringWriter();
+            using (var w = XmlWriter.Create(sw)) { w.WriteStartElement("Brand"); b.WriteXml(w); w.WriteEndElement(); }
+            return sw.ToString();
+        }
+        var xml = Write(brand);
+        var back = new Brand();
+        back.ReadXml(XmlReader.Create(new StringReader(xml)));
+        Assert.Equal(xml, Write(back));
+        Assert.True(back.Models[0].IsTruck);
+    }
+
+    [Fact]
+    public void ModelFeatureCloneCopiesItsFeatures()
+    {
+        var feature = new ModelFeature { ModelName = "Ridge", ModelFeatures = new List<VehicleFeature> { new VehicleFeature { Title = "Tow" } } };
+        var clone = (ModelFeature)feature.Clone();
+        clone.ModelFeatures[0].Title = "Changed";
+        Assert.Equal("Tow", feature.ModelFeatures[0].Title);
+    }
+}
