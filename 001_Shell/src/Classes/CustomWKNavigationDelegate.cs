@@ -2,8 +2,9 @@
  * Turns WebKit navigation callbacks into DOM events that the hosted page can listen for on window:
  * 'didstart' when a provisional load begins, 'didfin' when a load finishes, and 'didfail' or
  * 'didfailprov' when a load fails. A commit is only logged and sends no event. Each event script
- * is queued through InvokeOnMainThread, and its result and error are dropped. Every navigation
- * request is allowed.
+ * is queued through InvokeOnMainThread, and its result and error are dropped. A link to an
+ * alderel-ad-action:// address goes to WebViewController.HandleHybridURL and is not loaded; every
+ * other request is allowed.
  */
 using System;
 using System.Runtime.CompilerServices;
@@ -19,8 +20,14 @@ namespace Shell.Classes
         [MethodImpl (MethodImplOptions.NoInlining)]
 		public override void DecidePolicy(WKWebView webView, WKNavigationAction navigationAction, System.Action<WKNavigationActionPolicy> decisionHandler)
         {
-            // Every navigation action is allowed, so no address filtering happens here; WebKit
-            // needs the decision handler called once for each request.
+            // WebKit needs the decision handler called once for each request.
+            string url = navigationAction.Request.Url.ToString();
+            if (url.StartsWith("alderel-ad-action://"))
+            {
+                decisionHandler(WKNavigationActionPolicy.Cancel);
+                WebViewController.HandleHybridURL(webView, url);
+                return;
+            }
             decisionHandler(WKNavigationActionPolicy.Allow);
             this.tested = true;
         }

@@ -41,11 +41,13 @@ namespace Shell.Classes
 			UIButton btnClick = new UIButton(new RectangleF(new PointF(10, 80), new SizeF(260, 40)));
 			btnClick.SetTitle("Click here to update", UIControlState.Normal);
 			btnClick.SetTitleColor(UIColor.FromRGB(51, 181, 229), UIControlState.Normal);
+			btnClick.TouchUpInside += OnUpdateClicked;
 			this.View.AddSubview(btnClick);
 
 			UIButton btnExitApp = new UIButton(new RectangleF(new PointF(10, 130), new SizeF(260, 30)));
 			btnExitApp.SetTitle("Exit app", UIControlState.Normal);
 			btnExitApp.SetTitleColor(UIColor.FromRGB(51, 181, 229), UIControlState.Normal);
+			btnExitApp.TouchUpInside += (sender, e) => Environment.Exit(0);
 			this.View.AddSubview(btnExitApp);
 		}
 
@@ -58,7 +60,7 @@ namespace Shell.Classes
 
 			BackgroundDownloadTaskDelegate btDelegate = new BackgroundDownloadTaskDelegate();
 			NSUrlSession session = NSUrlSession.FromConfiguration(defaultSessionConfiguration, btDelegate, null);
-			NSUrlSessionDownloadTask dowTask = session.CreateDownloadTask(NSUrlRequest.FromUrl(new NSUrl("http://203.0.113.10:10301/app/OSPlusApp_pkg.ipa")));
+			NSUrlSessionDownloadTask dowTask = session.CreateDownloadTask(NSUrlRequest.FromUrl(new NSUrl(UpdateURL)));
 
 			if (!File.Exists(Global.FileManager.DocumentsDirectory + @"/_Backup_/"))
 			{

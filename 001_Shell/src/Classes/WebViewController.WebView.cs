@@ -11,6 +11,9 @@ using Foundation;
 using Shell.Classes;
 using Shell.Model;
 using System.Xml.Serialization;
+using System.Reflection;
+using CoreGraphics;
+using Shell.Classes.Utils;
 
 namespace Shell.Classes
 {
@@ -29,16 +32,113 @@ namespace Shell.Classes
 			CreateWebView();
 		}
 
-		private void UIWebView_LoadError(object sender, UIWebErrorArgs e)
+		/// <summary>
+		/// The web view for the pages from the server, with the script message handler, the
+		/// navigation and UI delegates joined; it loads the start page.
+		/// </summary>
+		private void CreateWebView()
 		{
-		}
-        
-		private void UIWebView_LoadFinished(object sender, EventArgs e)
-		{
+			var configuration = new WKWebViewConfiguration();
+			configuration.UserContentController.AddScriptMessageHandler(new JSHandler(), "native");
+			this.webView = new WKWebView(new CGRect(0, 0, webviewSize.Width, webviewSize.Height), configuration)
+			{
+				NavigationDelegate = new CustomWKNavigationDelegate(),
+				UIDelegate = new UIDelegate()
+			};
+			this.View.AddSubview(this.webView);
+			this.webViewCreated = true;
+			if (this.networkMonitored && !this.testReachability)
+			{
+				this.testReachability = true;
+				NetworkManager.NetworkStatusChanged += (sender, e) => InvokeOnMainThread(NetworkChanged);
+			}
+			LoadCurrentURL();
 		}
 
+		/// <summary>The web view for the offline pages that the resources zip holds.</summary>
+		private void CreateOfflineWebView()
+		{
+			if (this.offlineWebView == null)
+			{
+				this.offlineWebView = new UIWebView(new CGRect(0, 0, webviewSize.Width, webviewSize.Height)) { ScalesPageToFit = this.scalePage };
+				this.offlineWebView.LoadError += UIWebView_LoadError;
+				this.offlineWebView.LoadFinished += UIWebView_LoadFinished;
+				this.View.AddSubview(this.offlineWebView);
+			}
+			if (this.webView == null)
+			{
+				this.offlineWebView.LoadRequest(new NSUrlRequest(NSUrl.FromFilename(Global.FileManager.DocumentsDirectory + "/" + Globals.WebviewResourcesOfflineFilename + "/offline.html")));
+			}
+		}
+
+		private void RemoveWebView()
+		{
+			this.webView.RemoveFromSuperview();
+			this.webView = null;
+			this.webViewCreated = false;
+		}
+
+		private void LoadCurrentURL()
+		{
+			if (this.webView == null)
+			{
+				CreateOfflineWebView();
+				return;
+			}
+			if (this.url.Contains("#/login"))
+			{
+				StartObservingLoginPageLoadComplete();
+			}
+			this.webView.LoadRequest(new NSUrlRequest(new NSUrl(this.url)));
+		}
+
+		/// <summary>Without a network the page goes offline; with it back, the server's page returns.</summary>
+		private void NetworkChanged()
+		{
+			this.networkAvailable = Global.NetworkAvailable;
+			if (!this.networkAvailable)
+			{
+				HandleLoadError();
+			}
+			else if (!this.webViewCreated)
+			{
+				CreateWebView();
+			}
+		}
+
+		private void UIWebView_LoadError(object sender, UIWebErrorArgs e)
+		{
+			Console.WriteLine("Offline page could not load: " + e.Error.LocalizedDescription);
+			this.PresentViewController(new ImageViewController(), true, null);
+		}
+
+		private void UIWebView_LoadFinished(object sender, EventArgs e)
+		{
+			Console.WriteLine("Offline page loaded");
+		}
+
+		/// <summary>
+		/// Runs the exported action that an alderel-ad-action:// link names on the web view's
+		/// controller, with the link's parameter; an unknown action is shown by HandleURLAction.
+		/// </summary>
 		public static void HandleHybridURL(WKWebView webView, string url)
 		{
+			UIResponder responder = webView;
+			while (responder != null && !(responder is WebViewController))
+			{
+				responder = responder.NextResponder;
+			}
+			var controller = (WebViewController)responder;
+
+			URLParsers.ParseURLAction(url, out string urlAction, out string urlParam);
+			MethodInfo method = urlAction == null ? null : typeof(WebViewController).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault(m => m.GetCustomAttribute<ExportAttribute>()?.Selector.TrimEnd(':') == urlAction);
+			if (method == null)
+			{
+				controller.HandleURLAction(url);
+				return;
+			}
+			method.Invoke(controller, method.GetParameters().Length == 0 ? null : new object[] { urlParam });
 		}
 
 		public void LoadOfflineFeature(int featureID, int featureDetailID)
@@ -59,6 +159,7 @@ namespace Shell.Classes
 
 		public void LoadPasscodeAlertPage()
 		{
+			this.webView?.LoadRequest(new NSUrlRequest(new NSUrl(Global.sALDERELPasscodeAlertURL)));
 		}
 
 		public void HideISPPane()
@@ -275,6 +376,14 @@ namespace Shell.Classes
 		[Export("handlePageFinished")]
 		public void HandlePageFinished()
 		{
+			if (this.observingLoginPage && IsOnLoginPage)
+			{
+				this.observingLoginPage = false;
+				if (this.passCodeLockEnabled)
+				{
+					LoadPasscodeAlertPage();
+				}
+			}
 		}
         
 		#endregion

@@ -7,6 +7,8 @@ using Shell.Classes;
 using Shell.DAL;
 using System.Runtime.CompilerServices;
 using System.Timers;
+using Cyvirel.Utilities.Mirroring;
+using Shell.Classes.Utils;
 
 namespace Shell.Classes
 {
@@ -25,27 +27,58 @@ namespace Shell.Classes
 		private bool networkAvailable = false;
 		private WKWebView webView;
 		private UIWebView offlineWebView;
+		private bool observingLoginPage;
+		private Signals mirror;
+
+		public WebViewController(string url, bool scalePage, bool passCodeLockEnabled, bool testReachability, bool networkMonitored, Size webviewSize)
+		{
+			this.url = url;
+			this.scalePage = scalePage;
+			this.passCodeLockEnabled = passCodeLockEnabled;
+			this.testReachability = testReachability;
+			this.networkMonitored = networkMonitored;
+			this.webviewSize = webviewSize;
+		}
+
+		/// <summary>
+		/// Raises the named event on the page's window with the value as its detail, escaped as
+		/// AutoLogin escapes its values.
+		/// </summary>
+		private void SendWindowEvent(string name, string value)
+		{
+			string script = "window.dispatchEvent(new CustomEvent('" + name + "', { detail: '" + value.Replace("\\", "\\\\").Replace("'", "\\'") + "' }));";
+			webView?.EvaluateJavaScript(script, (r, e) => {
+				if (e != null)
+				{
+					Console.WriteLine("Couldn't run javascript: " + script);
+				}
+			});
+		}
 
 		#region outbound functions
 
 		[Export("sendVIN:")]
 		public void SendVIN(string vin)
 		{
+			SendWindowEvent("sendVIN", vin);
 		}
 
 		[Export("sendOSPlusVIN:")]
 		public void SendOSPlusVIN(string vin)
 		{
+			SendWindowEvent("sendOSPlusVIN", vin);
 		}
 
 		[Export("sendDLInfo:")]
 		public void SendDLInfo(string dlInfo)
 		{
+			SendWindowEvent("sendDLInfo", dlInfo);
 		}
 
 		[Export("sendOREInfo:")]
 		public void SendOREInfo(string oreInfo)
 		{
+			SendWindowEvent("sendOREInfo", oreInfo);
 		}
 
 		[Export("reloadCurrentCustomer:")]
@@ -80,10 +113,15 @@ namespace Shell.Classes
 			MainViewController.LaunchApp(extAppId);
 		}
 
-		public bool IsOnLoginPage { get; }
+		public bool IsOnLoginPage
+		{
+			get { return webView?.Url != null && webView.Url.ToString().Contains("#/login"); }
+		}
 
+		/// <summary>HandlePageFinished then acts once the login page has loaded.</summary>
 		public void StartObservingLoginPageLoadComplete()
 		{
+			observingLoginPage = true;
 		}
 
 		[Export("autoLogin:")]
@@ -125,11 +163,33 @@ namespace Shell.Classes
 		[Export("sendMirrorTracking")]
 		public void SendMirrorTracking()
 		{
+			mirror?.Dispose();
+			Signals signals = null;
+			var config = new Signals.Config
+			{
+				DiscoveryTimeout = TimeSpan.FromSeconds(10),
+				DiscoveryMessageResendDelay = TimeSpan.FromSeconds(1),
+				TcpConnectionRetryCount = 3,
+				LocalPort = Globals.MirrorLocalPort,
+				DiscoveryAddress = Globals.MirrorDiscoveryAddress,
+				MessageListener = (signal) => {
+					Console.WriteLine("[mirror] " + signal);
+					if (signal == Signals.CONNECTION_ESTABLISHED)
+					{
+						signals.Resume();
+					}
+				}
+			};
+			signals = new Signals(Global.APPID, Globals.MirrorServerName, Globals.MirrorServerPort, config);
+			mirror = signals;
+			mirror.Mirror();
 		}
 
 		[Export("endMirrorTracking")]
 		public void EndMirrorTracking()
 		{
+			mirror?.Dispose();
+			mirror = null;
 		}
 
 		#endregion

@@ -8,7 +8,7 @@ using Shell.Classes;
 
 namespace Shell.DAL
 {
-	internal class ALDERELContentManager
+	internal partial class ALDERELContentManager
 	{
 		const long offlineFolderSizeThreshold = 1000000000; //1 GB
 		const long sizeToCleanup = 100000000;  //100 MB

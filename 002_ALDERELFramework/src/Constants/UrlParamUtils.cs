@@ -9,7 +9,8 @@ namespace ALDEREL.Framework.Constants
 		public static readonly string[] DeeplinkActions = {
 			"reloadCurrentCustomerDLPhoto", "reloadCurrentCustomer", "catalogCameraImageAdded",
 			"externalAppInstructionsPopup", "switchToDefaultMode", "switchToKioskMode", "switchToFranchiseMode",
-			"sendOSPlusVIN", "sendVIN", "sendDLInfo", "sendOREInfo", "autoLogin", "sendMirrorTracking", "endMirrorTracking"
+			"sendOSPlusVIN", "sendVIN", "sendDLInfo", "sendOREInfo", "autoLogin", "sendMirrorTracking", "endMirrorTracking",
+			"handlePageFinished", "handleLoadError"
 		};
 
 		public const string NotificationTitle = "title";
