@@ -365,18 +365,21 @@ namespace UIKit
 		public void LoadRequest(NSUrlRequest request)
 		{
 			Request = request;
-			try
+			Host.Post(() =>
 			{
-				string page = System.IO.File.ReadAllText(request.Url.Path);
-				Console.WriteLine("[offline webview] loaded " + request.Url);
-				Host.WriteLinks(page);
-				LoadFinished?.Invoke(this, EventArgs.Empty);
-			}
-			catch (Exception e)
-			{
-				Console.WriteLine("[offline webview] failed " + request.Url + ": " + e.Message);
-				LoadError?.Invoke(this, new UIWebErrorArgs(new NSError(e.Message)));
-			}
+				try
+				{
+					string page = System.IO.File.ReadAllText(request.Url.Path);
+					Console.WriteLine("[offline webview] loaded " + request.Url);
+					Host.WriteLinks(page);
+					LoadFinished?.Invoke(this, EventArgs.Empty);
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("[offline webview] failed " + request.Url + ": " + e.Message);
+					LoadError?.Invoke(this, new UIWebErrorArgs(new NSError(e.Message)));
+				}
+			});
 		}
 
 		internal override string Describe() { return "offline webview " + Request?.Url; }

@@ -37,6 +37,7 @@ namespace Shell.Classes
 		private UIActivityIndicatorView loadingView;
 		private UIView loadingBg;
 		private NSTimer focusTimer;
+		private NSTimer timeoutTimer;
 
 		private bool isContinuousScanning;
 
@@ -163,7 +164,7 @@ namespace Shell.Classes
 			scannerView.StartScanning(HandleScanResult, _ScanningOptions);
 
 			focusTimer = NSTimer.CreateRepeatingScheduledTimer(2, (t) => ForceFocus());
-			NSTimer.CreateScheduledTimer(2, delegate
+			timeoutTimer = NSTimer.CreateScheduledTimer(2, delegate
 			{
 				Console.WriteLine("Timeout Called");
 				var msg = ScanMode == "VIN"? Globals.ScanningVINReadError: Globals.ScanningBarcodeReadError;
@@ -183,6 +184,8 @@ namespace Shell.Classes
 		{
 			if (scannerView != null) 
 				scannerView.StopScanning();
+			timeoutTimer?.Invalidate();
+			focusTimer?.Invalidate();
 		}
 
 		public override void ViewDidDisappear (bool animated)

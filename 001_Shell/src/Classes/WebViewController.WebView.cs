@@ -109,7 +109,10 @@ namespace Shell.Classes
 		private void UIWebView_LoadError(object sender, UIWebErrorArgs e)
 		{
 			Console.WriteLine("Offline page could not load: " + e.Error.LocalizedDescription);
-			this.PresentViewController(new ImageViewController(), true, null);
+			if (this.webView == null)
+			{
+				this.PresentViewController(new ImageViewController(), true, null);
+			}
 		}
 
 		private void UIWebView_LoadFinished(object sender, EventArgs e)
