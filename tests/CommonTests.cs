@@ -89,6 +89,59 @@ public class CommonTests
         }
     }
 
+    static Signals.Config MirrorConfig(int localPort, BlockingCollection<string> events)
+    {
+        return new Signals.Config { DiscoveryTimeout = TimeSpan.FromSeconds(5), DiscoveryMessageResendDelay = TimeSpan.FromMilliseconds(200), TcpConnectionRetryCount = 2, LocalPort = localPort, DiscoveryAddress = IPAddress.Loopback, MessageListener = events.Add };
+    }
+
+    static void WaitForEvent(BlockingCollection<string> events, string expected)
+    {
+        string e = "";
+        while (!e.StartsWith(expected)) Assert.True(events.TryTake(out e, 5000), "no " + expected);
+    }
+
+    [Fact]
+    public void MirrorConnectsToTheScreenServerAndResumeArrives()
+    {
+        using (var server = new StandIn("MirrorServer", "47130 47131 47132 screen"))
+        {
+            var events = new BlockingCollection<string>();
+            using (var signals = new Signals("app", "screen", 47130, MirrorConfig(47131, events)))
+            {
+                signals.Mirror();
+                WaitForEvent(events, Signals.CONNECTION_ESTABLISHED);
+                signals.Resume();
+                for (int i = 0; i < 100 && !server.Text.Contains("Resume"); i++) Thread.Sleep(50);
+                Assert.Contains("Resume", server.Text.Substring(server.Text.IndexOf("[tcp")));
+            }
+        }
+    }
+
+    [Fact]
+    public void RefusedConnectionReportsConnectionFailedAndFallsBackToUdp()
+    {
+        var screen = new UdpMessenger(47140, 47141, "screen", null) { BroadcastAddress = IPAddress.Loopback };
+        var received = new BlockingCollection<string>();
+        screen.SetMessageListener((signal, from) =>
+        {
+            received.Add(signal);
+            if (signal == "screen")
+                screen.BroadcastMessage("screen", null, MessageWriter.CreateServerConnectionMessage("127.0.0.1", 47142), true);
+        });
+        screen.Start();
+        var events = new BlockingCollection<string>();
+        try
+        {
+            using (var signals = new Signals("app", "screen", 47140, MirrorConfig(47141, events)))
+            {
+                WaitForEvent(events, SignalsDelegate.CONNECTION_FAILED);
+                signals.Resume();
+                WaitForEvent(received, "{\"type\":\"Resume\"");
+            }
+        }
+        finally { screen.Stop(); }
+    }
+
     [Fact]
     public void BrandWithModelsRoundTripsThroughXml()
     {
