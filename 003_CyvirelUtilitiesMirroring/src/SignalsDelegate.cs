@@ -129,12 +129,12 @@ namespace Cyvirel.Utilities.Mirroring {
             }
         }
 
-        // The error goes to the client; a failed TCP connection leaves the UDP fallback in use.
+        // A failed TCP connection leaves the UDP fallback in use; then the error goes to the client.
         private void UdpFallbackMessage(String message) {
-            _messageListener?.Invoke(message);
             if (message == CONNECTION_FAILED) {
                 TransitionToState(_udpFallbackState);
             }
+            _messageListener?.Invoke(message);
         }
 
         /// <summary>
