@@ -35,14 +35,13 @@ namespace SystemConfiguration
 		InterventionRequired = 16, ConnectionOnDemand = 32, IsLocalAddress = 65536, IsDirect = 131072, IsWWAN = 262144
 	}
 
-	public class NetworkReachability : IDisposable
+	public class NetworkReachability
 	{
 		internal static readonly List<NetworkReachability> All = new List<NetworkReachability>();
 		/// <summary>What this machine's network gives: reachable over Wi-Fi until the host's "net off".</summary>
 		internal static NetworkReachabilityFlags Current = NetworkReachabilityFlags.Reachable;
 		Action<NetworkReachabilityFlags> notification;
 
-		public NetworkReachability(string host) { lock (All) All.Add(this); }
 		public NetworkReachability(System.Net.IPAddress address) { lock (All) All.Add(this); }
 
 		public bool TryGetFlags(out NetworkReachabilityFlags flags) { flags = Current; return true; }
@@ -54,8 +53,6 @@ namespace SystemConfiguration
 			Current = flags;
 			lock (All) foreach (var r in All.ToArray()) r.notification?.Invoke(flags);
 		}
-
-		public void Dispose() { lock (All) All.Remove(this); }
 	}
 }
 

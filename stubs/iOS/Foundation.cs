@@ -28,7 +28,6 @@ namespace Foundation
 	public class NSObject : IDisposable
 	{
 		public void InvokeOnMainThread(Action action) { UIKit.Host.Invoke(action); }
-		public void BeginInvokeOnMainThread(Action action) { UIKit.Host.Post(action); }
 		public virtual void Dispose() { }
 	}
 

@@ -203,7 +203,6 @@ namespace UIKit
 		public UIViewController ParentViewController { get; private set; }
 		public UIViewController PresentedViewController { get; private set; }
 		public UIViewController PresentingViewController { get; private set; }
-		public UIViewController[] ChildViewControllers { get { return children.ToArray(); } }
 		readonly List<UIViewController> children = new List<UIViewController>();
 
 		public UIView View

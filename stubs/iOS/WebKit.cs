@@ -42,7 +42,6 @@ namespace WebKit
 	{
 		internal readonly Dictionary<string, WKScriptMessageHandler> Handlers = new Dictionary<string, WKScriptMessageHandler>();
 		public void AddScriptMessageHandler(WKScriptMessageHandler handler, string name) { Handlers[name] = handler; }
-		public void RemoveScriptMessageHandler(string name) { Handlers.Remove(name); }
 	}
 
 	public class WKWebViewConfiguration : NSObject
@@ -79,14 +78,12 @@ namespace WebKit
 		public WKNavigationDelegate NavigationDelegate { get; set; }
 		public WKUIDelegate UIDelegate { get; set; }
 		public NSUrl Url { get; private set; }
-		public bool IsLoading { get; private set; }
 
 		public WKNavigation LoadRequest(NSUrlRequest request)
 		{
 			var navigation = new WKNavigation();
 			Url = request.Url;
 			Current = this;
-			IsLoading = true;
 			Console.WriteLine("[webview] loading " + request.Url);
 			Host.Post(() => NavigationDelegate?.DidStartProvisionalNavigation(this, navigation));
 			Task.Run(async () =>
@@ -96,7 +93,6 @@ namespace WebKit
 					string page = await http.GetStringAsync(request.Url.AbsoluteString);
 					Host.Post(() =>
 					{
-						IsLoading = false;
 						Console.WriteLine("[webview] loaded " + request.Url);
 						Host.WriteLinks(page);
 						NavigationDelegate?.DidCommitNavigation(this, navigation);
@@ -107,7 +103,6 @@ namespace WebKit
 				{
 					Host.Post(() =>
 					{
-						IsLoading = false;
 						Console.WriteLine("[webview] failed " + request.Url + ": " + e.Message);
 						NavigationDelegate?.DidFailProvisionalNavigation(this, navigation, new NSError(e.Message));
 					});
@@ -116,7 +111,6 @@ namespace WebKit
 			return navigation;
 		}
 
-		public WKNavigation Reload() { return LoadRequest(new NSUrlRequest(Url)); }
 		public WKNavigation ReloadFromOrigin() { return LoadRequest(new NSUrlRequest(Url)); }
 
 		public void EvaluateJavaScript(string javascript, WKJavascriptEvaluationResult completionHandler)

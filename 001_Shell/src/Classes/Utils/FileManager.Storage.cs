@@ -72,7 +72,7 @@ namespace Shell.Classes.Utils
 		/// <summary>The first family of the first brand whose code starts with the letter, from the saved ALDEREL data.</summary>
 		public Family GetFranchiseForBrandLetter(string brandLetter)
 		{
-			var data = ALDERELData.FromJson(File.ReadAllText(DocumentsDirectory + "/" + Globals.BrandsOfflineFile + ".json"));
+			var data = ALDERELData.FromDB();
 			var brand = data.Brands.First(b => b.Code.StartsWith(brandLetter, StringComparison.OrdinalIgnoreCase));
 			return data.Families.First(f => f.BrandID == brand.ID);
 		}
