@@ -111,7 +111,7 @@ public class CommonTests
                 signals.Mirror();
                 WaitForEvent(events, Signals.CONNECTION_ESTABLISHED);
                 signals.Resume();
-                for (int i = 0; i < 100 && !server.Text.Contains("Resume"); i++) Thread.Sleep(50);
+                Poll.Until(() => server.Text.Contains("Resume"));
                 Assert.Contains("Resume", server.Text.Substring(server.Text.IndexOf("[tcp")));
             }
         }

@@ -47,7 +47,7 @@ public class ShellTests : IDisposable
 
     static void WaitFor(string path)
     {
-        for (int i = 0; i < 100 && !File.Exists(path); i++) Thread.Sleep(50);
+        Poll.Until(() => File.Exists(path));
         Assert.True(File.Exists(path), path);
     }
 
@@ -57,7 +57,7 @@ public class ShellTests : IDisposable
 
     static void WaitForOutput(int from, string text)
     {
-        for (int i = 0; i < 100 && !Output(from).Contains(text); i++) Thread.Sleep(50);
+        Poll.Until(() => Output(from).Contains(text));
         Assert.Contains(text, Output(from));
     }
 
@@ -296,7 +296,7 @@ public class ShellTests : IDisposable
         var main = Show(new MainViewController());
         Tap(main, "SCAN");
         var scanner = main.PresentedViewController;
-        for (int i = 0; i < 100 && scanner.PresentedViewController == null; i++) Thread.Sleep(50);
+        Poll.Until(() => scanner.PresentedViewController != null);
         Choose(scanner, Globals.StatusDecodeNoInternetRetry);
         int from = Mark();
         Host.Camera("1FTFW1ET5DFC10312");
@@ -356,7 +356,7 @@ public class ShellTests : IDisposable
         {
             var page = ShowPage(Global.sALDERELStartingURL);
             Follow(WebViewOf(page), "alderel-ad-action://handleLoadError");
-            for (int i = 0; i < 100 && page.PresentedViewController == null; i++) Thread.Sleep(50);
+            Poll.Until(() => page.PresentedViewController != null);
             Assert.IsType<ImageViewController>(page.PresentedViewController);
         }
         finally { File.Move(offline + ".moved", offline); }
@@ -374,7 +374,7 @@ public class ShellTests : IDisposable
         using (var screen = new StandIn("MirrorServer", "10312 10313 10314"))
         {
             Follow(webView, "alderel-ad-action://sendMirrorTracking");
-            for (int i = 0; i < 100 && !screen.Text.Contains("Resume"); i++) Thread.Sleep(50);
+            Poll.Until(() => screen.Text.Contains("Resume"));
             Assert.Contains("\"Resume\"", screen.Text);
             Follow(webView, "alderel-ad-action://endMirrorTracking");
         }

@@ -28,3 +28,12 @@ public sealed class StandIn : IDisposable
         return dir;
     }
 }
+
+public static class Poll
+{
+    /// <summary>Waits up to five seconds for the condition; the caller asserts what it needs afterwards.</summary>
+    public static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++) System.Threading.Thread.Sleep(50);
+    }
+}
