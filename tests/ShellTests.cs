@@ -69,9 +69,9 @@ public class ShellTests : IDisposable
         return root;
     }
 
-    static WebViewController ShowPage(string url, bool passcode = false, bool networkMonitored = false)
+    static WebViewController ShowPage(string url, bool passcode = false)
     {
-        var page = new WebViewController(url, false, passcode, false, networkMonitored, PageSize);
+        var page = new WebViewController(url, false, passcode, false, false, PageSize);
         Show(new UIViewController()).View.AddSubview(page.View);
         return page;
     }
@@ -324,7 +324,7 @@ public class ShellTests : IDisposable
         int changes = 0;
         EventHandler counted = (s, e) => changes++;
         NetworkManager.NetworkStatusChanged += counted;
-        var page = ShowPage(Global.sALDERELStartingURL, networkMonitored: true);
+        var page = Show(new MainViewController()).PageContainer.Controllers[0];
         try
         {
             NetworkReachability.Change(NetworkReachabilityFlags.Reachable | NetworkReachabilityFlags.IsWWAN);

@@ -30,6 +30,10 @@ namespace Shell.Classes
 			this.View.AccessibilityLabel = "webview-container";
 			CreateOfflineWebView();
 			CreateWebView();
+			if (this.networkMonitored)
+			{
+				NetworkManager.NetworkStatusChanged += (sender, e) => InvokeOnMainThread(NetworkChanged);
+			}
 		}
 
 		/// <summary>
@@ -47,11 +51,6 @@ namespace Shell.Classes
 			};
 			this.View.AddSubview(this.webView);
 			this.webViewCreated = true;
-			if (this.networkMonitored && !this.testReachability)
-			{
-				this.testReachability = true;
-				NetworkManager.NetworkStatusChanged += (sender, e) => InvokeOnMainThread(NetworkChanged);
-			}
 			LoadCurrentURL();
 		}
 
