@@ -113,7 +113,7 @@ namespace UIKit
 					break;
 				case "photo":
 					if (top is UIImagePickerController picker)
-						picker.Delegate.FinishedPickingMedia(picker, new Foundation.NSDictionary(UIImagePickerController.OriginalImage, UIImage.FromFile(arg)));
+						picker.Delegate.FinishedPickingMedia(picker, new Foundation.NSDictionary(UIImagePickerController.OriginalImage, UIImage.FromFile(System.IO.Path.GetFullPath(arg))));
 					else
 						Console.WriteLine("[camera] no photo picker is open");
 					break;

@@ -49,7 +49,7 @@ namespace UIKit
 		public UIImage(string path) { Path = path; }
 		public string Path { get; }
 		public bool Exists { get { return System.IO.File.Exists(Path); } }
-		public static UIImage FromFile(string filename) { return new UIImage(filename); }
+		public static UIImage FromFile(string filename) { return new UIImage(System.IO.Path.Combine(AppContext.BaseDirectory, filename)); }
 		public static UIImage FromBundle(string name) { return new UIImage(System.IO.Path.Combine(AppContext.BaseDirectory, name)); }
 	}
 
@@ -231,16 +231,18 @@ namespace UIKit
 			child.NavigationController = NavigationController;
 		}
 
+		/// <summary>Presents over the window, as iOS does: above what the controller's outermost container already shows.</summary>
 		public virtual void PresentViewController(UIViewController controller, bool animated, Action completion)
 		{
 			var top = this;
-			while (top.PresentedViewController != null)
-				top = top.PresentedViewController;
+			while ((top.ParentViewController ?? top.NavigationController) is UIViewController container && container != top)
+				top = container;
+			top = top.Top;
 			top.PresentedViewController = controller;
 			controller.PresentingViewController = top;
 			controller.View.ToString();
-			Host.Show(controller);
 			controller.ViewDidAppear(animated);
+			Host.Show(controller);
 			completion?.Invoke();
 		}
 
