@@ -98,6 +98,22 @@ public class ShellTests : IDisposable
     }
 
     [Fact]
+    public void SyncMovesTheMediaFolderBackAndDropsEmptyIcons()
+    {
+        Directory.CreateDirectory(Documents("offline/Media/Sub"));
+        File.WriteAllText(Documents("offline/Media/barcode.png"), "x");
+        File.WriteAllText(Documents("offline/Media/scan.png"), "");
+        File.WriteAllText(Documents("offline/Media/Sub/clip.mp4"), "x");
+
+        Assert.True(System.Threading.Tasks.Task.Run(AppDelegate.SyncContent).Wait(TimeSpan.FromSeconds(30)), "the sync did not return");
+
+        Assert.True(File.Exists(Documents("offline/Media/barcode.png")));
+        Assert.True(File.Exists(Documents("offline/Media/Sub/clip.mp4")));
+        Assert.False(File.Exists(Documents("offline/Media/scan.png")));
+        Assert.False(Directory.Exists(Documents("offline/_Media_")));
+    }
+
+    [Fact]
     public void FranchiseModeWritesKioskFilesAndVehicleLists()
     {
         Directory.CreateDirectory(Documents("offline/Consistent/spring_a"));

@@ -380,7 +380,7 @@ namespace Shell.DAL
 						Directory.CreateDirectory(offlinePath + @"/Media/");
 					}
 					bool bl_found = false;
-					foreach (string dirPath in Directory.GetDirectories(@"" + offlinePath + @"/_Media_/", "*", SearchOption.AllDirectories))
+					foreach (string dirPath in Directory.GetDirectories(@"" + offlinePath + @"/_Media_/", "*", SearchOption.AllDirectories).Append(offlinePath + @"/_Media_"))
 					{
 						bl_found = false;
 						if (!Directory.Exists(dirPath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/")))
