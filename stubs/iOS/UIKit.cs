@@ -235,7 +235,7 @@ namespace UIKit
 		public virtual void PresentViewController(UIViewController controller, bool animated, Action completion)
 		{
 			var top = this;
-			while ((top.ParentViewController ?? top.NavigationController) is UIViewController container && container != top)
+			while ((top.ParentViewController ?? top.NavigationController) is UIViewController container)
 				top = container;
 			top = top.Top;
 			top.PresentedViewController = controller;
