@@ -101,6 +101,7 @@ public class ShellTests : IDisposable
     public void SyncMovesTheMediaFolderBackAndDropsEmptyIcons()
     {
         Directory.CreateDirectory(Documents("offline/Media/Sub"));
+        Directory.CreateDirectory(Documents("offline/Media/Empty"));
         File.WriteAllText(Documents("offline/Media/barcode.png"), "x");
         File.WriteAllText(Documents("offline/Media/scan.png"), "");
         File.WriteAllText(Documents("offline/Media/Sub/clip.mp4"), "x");
@@ -109,6 +110,7 @@ public class ShellTests : IDisposable
 
         Assert.True(File.Exists(Documents("offline/Media/barcode.png")));
         Assert.True(File.Exists(Documents("offline/Media/Sub/clip.mp4")));
+        Assert.True(Directory.Exists(Documents("offline/Media/Empty")));
         Assert.False(File.Exists(Documents("offline/Media/scan.png")));
         Assert.False(Directory.Exists(Documents("offline/_Media_")));
     }

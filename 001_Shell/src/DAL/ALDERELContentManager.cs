@@ -379,16 +379,12 @@ namespace Shell.DAL
 					{
 						Directory.CreateDirectory(offlinePath + @"/Media/");
 					}
-					bool bl_found = false;
 					foreach (string dirPath in Directory.GetDirectories(@"" + offlinePath + @"/_Media_/", "*", SearchOption.AllDirectories).Append(offlinePath + @"/_Media_"))
 					{
-						bl_found = false;
 						if (!Directory.Exists(dirPath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/")))
 						{
 							Directory.CreateDirectory(dirPath.Replace(Globals.OfflineFolder+"/_Media_/", Globals.OfflineFolder+"/Media/"));
-							bl_found = true;
 						}
-						int cN = 0;
 						foreach (string fpath in Directory.GetFiles(@"" + dirPath + @"/", "*.*", SearchOption.AllDirectories))
 						{
 							if (!File.Exists(fpath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/")))
@@ -396,16 +392,11 @@ namespace Shell.DAL
 								try //(priority is to copy as much to the new folder as possible, and remaining size is taken care of when not in sync time.
 								{
 									File.Move(fpath, fpath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/"));
-									cN++;
 								}
 								catch
 								{
 								}
 							}
-						}
-						if ((bl_found) && (cN == Directory.GetFiles(@"" + dirPath + @"/", "*.*", SearchOption.AllDirectories).Length))
-						{
-							Directory.Move(dirPath, dirPath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/"));
 						}
 					}
 					count = Directory.GetFiles(@"" + offlinePath + @"/_Media_/", "*.*", SearchOption.AllDirectories).Length;
