@@ -31,6 +31,15 @@ public class CommonTests
             Assert.Equal("hello", got.Task.Result);
             Assert.True(acked.Task.Wait(5000));
             Assert.Equal(IPAddress.Loopback, acked.Task.Result.Address);
+            // Broadcasts from eight threads at once each keep their own Id, so each is acked.
+            var acks = 0;
+            var start = new Barrier(8);
+            void Send() { start.SignalAndWait(); for (var i = 0; i < 25; i++) a.BroadcastMessage("app", "b", "again", true, ep => Interlocked.Increment(ref acks)); }
+            var threads = new Thread[8];
+            for (var t = 0; t < 8; t++) (threads[t] = new Thread(Send)).Start();
+            foreach (var t in threads) t.Join();
+            Poll.Until(() => acks == 200);
+            Assert.Equal(200, acks);
         }
         finally { a.Stop(); b.Stop(); }
     }
@@ -50,6 +59,12 @@ public class CommonTests
             Assert.True(lines.TryTake(out var first, 5000));
             Assert.True(lines.TryTake(out var second, 5000));
             Assert.Equal(new[] { "one", "two" }, new[] { first, second });
+            // A queue left at the default retry count still connects once.
+            var plain = new TcpMessageQueue { RemoteEndPoint = new IPEndPoint(IPAddress.Loopback, 47110) };
+            plain.Enqueue("three");
+            plain.Flush();
+            Assert.True(lines.TryTake(out var third, 5000));
+            Assert.Equal("three", third);
         }
         finally { server.Stop(); }
     }

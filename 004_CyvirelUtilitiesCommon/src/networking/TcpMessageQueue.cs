@@ -24,10 +24,9 @@ namespace Cyvirel.Utilities.Common.networking {
         }
 
         public void Connect() {
-            // With ConnectionRetryCount left at 0 no attempt is made, so GetStream in Flush throws
-            // and that Flush sends nothing. Each attempt takes a fresh client, since a socket is not
-            // reusable after a failed connect on every platform.
-            for (var i = 0; i < ConnectionRetryCount; i++) {
+            // One attempt, then up to ConnectionRetryCount retries. Each attempt takes a fresh client,
+            // since a socket is not reusable after a failed connect on every platform.
+            for (var i = 0; i <= ConnectionRetryCount; i++) {
                 try {
                     _tcpClient = new TcpClient();
                     _tcpClient.Connect(RemoteEndPoint);

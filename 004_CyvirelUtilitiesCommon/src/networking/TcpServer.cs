@@ -75,6 +75,7 @@ namespace Cyvirel.Utilities.Common.networking {
                     _messageListener?.Invoke(message, tcpClient.Client.RemoteEndPoint as IPEndPoint);
                 }
             }
+            lock (_connectedClients) _connectedClients.Remove(tcpClient);
         }
 
         public void Stop() {

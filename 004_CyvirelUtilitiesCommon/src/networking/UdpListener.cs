@@ -36,8 +36,13 @@ namespace Cyvirel.Utilities.Common.networking {
                     // Clearing task makes the next pass start a fresh receive.
                     task = null;
                     // Awaiting the handler means datagrams are delivered one at a time in arrival
-                    // order. The listener must be set before the first datagram arrives.
-                    await Task.Run(() => _messageListener(result.Buffer, result.RemoteEndPoint));
+                    // order. The listener must be set before the first datagram arrives. A handler
+                    // that throws loses its datagram, not the loop.
+                    try {
+                        await Task.Run(() => _messageListener(result.Buffer, result.RemoteEndPoint));
+                    }
+                    catch (Exception) {
+                    }
                 }
             });
         }

@@ -69,8 +69,8 @@ namespace Cyvirel.Utilities.Common.networking {
 
         public void Start() {
             if (IsStarted) return;
-            _listener.Start();
             _listener.SetMessageListener((buffer, remoteEndPoint) => ProcessMessage(buffer, remoteEndPoint));
+            _listener.Start();
             IsStarted = true;
         }
 
@@ -118,7 +118,7 @@ namespace Cyvirel.Utilities.Common.networking {
         }
 
         public void BroadcastMessage(string appId, string targetServerName, string signal, bool isAckRequired, Action<IPEndPoint> ackCallback = null) {
-            Interlocked.Increment(ref _counter);
+            var id = Interlocked.Increment(ref _counter);
             var message = new Message();
             message.SenderName = _serverName;
             message.AppId = appId;
@@ -128,7 +128,7 @@ namespace Cyvirel.Utilities.Common.networking {
             message.IsBroadcast = true;
             message.Signal = signal;
             // Ids come from the incremented counter, so the first broadcast gets 1.
-            message.Id = _counter;
+            message.Id = id;
             message.AckCallback = ackCallback;
             // Untracked messages are never resent, and their ackCallback is never invoked.
             if (isAckRequired) _sentMessages[message.Id] = message;
@@ -147,8 +147,9 @@ namespace Cyvirel.Utilities.Common.networking {
                 return;
             }
             // A message is overdue once Timestamp + RetryDelay <= now; one stamped at t=0 with the
-            // 30-second default qualifies from t=30.
-            foreach(var message in _sentMessages.Values.Where(m => m.Timestamp + RetryDelay <= DateTime.Now)) {
+            // 30-second default qualifies from t=30. One check runs at a time, so an overdue message
+            // is resent once.
+            lock (_sentMessages) foreach(var message in _sentMessages.Values.Where(m => m.Timestamp + RetryDelay <= DateTime.Now)) {
                 if(message.RetryCount >= RetryCount) {
                     _sentMessages.TryRemove(message.Id, out _);
                 }
