@@ -128,6 +128,10 @@ public class CommonTests
                 signals.Resume();
                 Poll.Until(() => server.Text.Contains("Resume"));
                 Assert.Contains("Resume", server.Text.Substring(server.Text.IndexOf("[tcp")));
+                // Mirror again leaves the connection, then finds and connects to the server anew.
+                signals.Mirror();
+                WaitForEvent(events, Signals.CLIENT_DISCONNECTED);
+                WaitForEvent(events, Signals.CONNECTION_ESTABLISHED);
             }
         }
     }
