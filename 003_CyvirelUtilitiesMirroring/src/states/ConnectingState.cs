@@ -1,7 +1,8 @@
 /*
- * Holds the TCP connecting phase: it keeps the message queue it was given and an attempt limit
- * that SignalsDelegate sets from Config.TcpConnectionRetryCount. Entering connects the queue to its
- * remote endpoint and reports CONNECTION_ESTABLISHED or CONNECTION_FAILED to the machine.
+ * Holds the TCP connecting phase: it keeps the message queue it was given and the retries after
+ * the first attempt, which SignalsDelegate sets from Config.TcpConnectionRetryCount. Entering
+ * connects the queue to its remote endpoint and reports CONNECTION_ESTABLISHED or CONNECTION_FAILED
+ * to the machine.
  */
 using System.Net.Sockets;
 using Cyvirel.Utilities.Common.networking;
