@@ -46,9 +46,9 @@ namespace Cyvirel.Utilities.Common.networking {
                         }
                     }
                     catch(SocketException ex) {
-                        // Socket errors with code 10004 end the loop without logging. Any other
-                        // socket error is printed and also ends the loop.
-                        if(ex.ErrorCode != 10004) {
+                        // Socket errors with code Interrupted (10004) end the loop without logging. Any
+                        // other socket error is printed and also ends the loop.
+                        if(ex.ErrorCode != (int)SocketError.Interrupted) {
                             Console.WriteLine($"SocketException in TcpServer.Start: {ex.Message}");
                         }
                     }

@@ -32,7 +32,7 @@ namespace Shell.Classes
 		{
 			UILabel lblMessage = new UILabel();
 			lblMessage.Text = "A newer version of the app is available. Please update to use the app.";
-			lblMessage.Font = UIFont.FromName(".SFNSText-Light", 15);
+			lblMessage.Font = UIFont.FromName(Globals.FontTypeLight, 15);
 			lblMessage.Lines = 2;
 			lblMessage.LineBreakMode = UILineBreakMode.WordWrap;
 			lblMessage.Frame = new RectangleF(new PointF(10, 20), new SizeF(260, 50));

@@ -274,7 +274,7 @@ namespace Shell.Classes
 			VehicleListOrder vehiclelistorder = new VehicleListOrder();
 			vehiclelistorder.Items = items;
 			bool isTileMode = isplayoutMode == Globals.ISPLayoutMode.Tile;
-			int shufflemode = isTileMode ? 0 : 2147483647;
+			int shufflemode = isTileMode ? 0 : int.MaxValue;
 			vehiclelistorder.ShuffleMode = shufflemode;
 			vehiclelistorder.initializeRandomList();
 
@@ -308,7 +308,7 @@ namespace Shell.Classes
 			}
 			vehiclelistorder = new VehicleListOrder();
 			vehiclelistorder.Items = items;
-			shufflemode = isTileMode ? 0 : 2147483647;
+			shufflemode = isTileMode ? 0 : int.MaxValue;
 			vehiclelistorder.ShuffleMode = shufflemode;
 			vehiclelistorder.initializeRandomList();
 
@@ -342,7 +342,7 @@ namespace Shell.Classes
 			}
 			vehiclelistorder = new VehicleListOrder();
 			vehiclelistorder.Items = items;
-			shufflemode = isTileMode ? 0 : 2147483647;
+			shufflemode = isTileMode ? 0 : int.MaxValue;
 			vehiclelistorder.ShuffleMode = shufflemode;
 			vehiclelistorder.initializeRandomList();
 

@@ -51,7 +51,7 @@ namespace Shell.DAL
 		{
 			get
 			{
-				return Global.FileManager.GetFreeSpace < 100000000;
+				return Global.FileManager.GetFreeSpace < sizeToCleanup;
 			}
 		}
 
@@ -200,7 +200,7 @@ namespace Shell.DAL
 
 					long ll = list.Aggregate(0L, (acc, f) => acc + f.Length);
 
-					if (ll > 1000000000)
+					if (ll > offlineFolderSizeThreshold)
 					{
 						foreach (FileInfo fileinfo in list)
 						{
