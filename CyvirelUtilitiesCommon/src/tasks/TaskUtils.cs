@@ -11,7 +11,7 @@ namespace Cyvirel.Utilities.Common.tasks {
 
         public async Task<object> ToTask(IAsyncCall call, int timeout = 30) {
             var tcs = new TaskCompletionSource<object>();
-            call.Complete(ad => tcs.SetResult(ad));
+            call.Complete(result => tcs.SetResult(result));
             var task = tcs.Task;
             await Task.WhenAny(task, Task.Delay(TimeSpan.FromSeconds(timeout)));
             return task.IsCompleted ? task.Result : null;

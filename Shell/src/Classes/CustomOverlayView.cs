@@ -46,10 +46,10 @@ namespace Shell.Classes
 		{
 			base.LayoutSubviews ();
 
-			var cbarchild = SubviewFor<UIToolbar> ();
+			var toolbar = SubviewFor<UIToolbar> ();
 
-			if (cbarchild != null) {
-				cbarchild.RemoveFromSuperview ();
+			if (toolbar != null) {
+				toolbar.RemoveFromSuperview ();
 			}
 		}
 	}

@@ -58,9 +58,9 @@ namespace Shell.Classes
 			defaultSessionConfiguration.TimeoutIntervalForResource = 300;
 			defaultSessionConfiguration.HTTPMaximumConnectionsPerHost = 4;
 
-			BackgroundDownloadTaskDelegate btDelegate = new BackgroundDownloadTaskDelegate();
-			NSUrlSession session = NSUrlSession.FromConfiguration(defaultSessionConfiguration, btDelegate, null);
-			NSUrlSessionDownloadTask dowTask = session.CreateDownloadTask(NSUrlRequest.FromUrl(new NSUrl(UpdateURL)));
+			BackgroundDownloadTaskDelegate downloadDelegate = new BackgroundDownloadTaskDelegate();
+			NSUrlSession session = NSUrlSession.FromConfiguration(defaultSessionConfiguration, downloadDelegate, null);
+			NSUrlSessionDownloadTask downloadTask = session.CreateDownloadTask(NSUrlRequest.FromUrl(new NSUrl(UpdateURL)));
 
 			if (!File.Exists(Global.FileManager.DocumentsDirectory + @"/_Backup_/"))
 			{
@@ -71,11 +71,11 @@ namespace Shell.Classes
 				Directory.CreateDirectory(Global.FileManager.DocumentsDirectory + @"/_Backup_/" + Globals.UpdateFolder);
 			}
 
-			foreach (string file_path in Directory.GetFiles(Global.FileManager.DocumentsDirectory + @"/_Backup_/" + Globals.UpdateFolder, "*.ipa"))
+			foreach (string filePath in Directory.GetFiles(Global.FileManager.DocumentsDirectory + @"/_Backup_/" + Globals.UpdateFolder, "*.ipa"))
 			{
-				File.Delete(file_path);
+				File.Delete(filePath);
 			}
-			dowTask.Resume();
+			downloadTask.Resume();
 		}
 
 	}

@@ -7,7 +7,7 @@ namespace Shell.Classes
 {
 	public class ImageViewController : UIViewController
 	{
-		private UIImageView imageBarcode;
+		private UIImageView imageNoInternet;
 
 		public ImageViewController ()
 		{
@@ -17,10 +17,10 @@ namespace Shell.Classes
 		{
 			base.ViewDidLoad ();
 
-			this.imageBarcode = new UIImageView (UIImage.FromFile ("media/image/no-internet.jpg"));
-			this.imageBarcode.Frame = new CGRect (0f, 130, 320f, 320f);
+			this.imageNoInternet = new UIImageView (UIImage.FromFile ("media/image/no-internet.jpg"));
+			this.imageNoInternet.Frame = new CGRect (0f, 130, 320f, 320f);
 
-			this.View.AddSubview (this.imageBarcode);
+			this.View.AddSubview (this.imageNoInternet);
 		}
     }
 }

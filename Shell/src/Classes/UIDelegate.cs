@@ -16,24 +16,24 @@ namespace Shell.Classes
         [MethodImpl (MethodImplOptions.NoInlining)]
         public override void RunJavaScriptAlertPanel(WKWebView webView, string message, WKFrameInfo frame, Action completionHandler)
         {
-            var actionSheetAlert = UIAlertController.Create(null, message, UIAlertControllerStyle.Alert);
+            var alertController = UIAlertController.Create(null, message, UIAlertControllerStyle.Alert);
 
             // The completion handler runs only when OK is tapped, and WebKit expects it to be
             // called exactly once.
-            actionSheetAlert.AddAction(UIAlertAction.Create("OK", UIAlertActionStyle.Cancel, (alert) => completionHandler()));
-            webView.Window.RootViewController.PresentViewController(actionSheetAlert, true, null);
+            alertController.AddAction(UIAlertAction.Create("OK", UIAlertActionStyle.Cancel, (alert) => completionHandler()));
+            webView.Window.RootViewController.PresentViewController(alertController, true, null);
         }
 
         [MethodImpl (MethodImplOptions.NoInlining)]
         public override void RunJavaScriptConfirmPanel(WKWebView webView, string message, WKFrameInfo frame, Action<bool> completionHandler)
         {
-            var actionSheetAlert = UIAlertController.Create(null, message, UIAlertControllerStyle.Alert);
+            var alertController = UIAlertController.Create(null, message, UIAlertControllerStyle.Alert);
 
-            actionSheetAlert.AddAction(UIAlertAction.Create("Cancel", UIAlertActionStyle.Default, (alert) => completionHandler(false)));
+            alertController.AddAction(UIAlertAction.Create("Cancel", UIAlertActionStyle.Default, (alert) => completionHandler(false)));
             // Tapping OK makes confirm() return true in the page, and tapping Cancel makes it
             // return false.
-            actionSheetAlert.AddAction(UIAlertAction.Create("OK", UIAlertActionStyle.Cancel, (alert) => completionHandler(true)));
-            webView.Window.RootViewController.PresentViewController(actionSheetAlert, true, null);
+            alertController.AddAction(UIAlertAction.Create("OK", UIAlertActionStyle.Cancel, (alert) => completionHandler(true)));
+            webView.Window.RootViewController.PresentViewController(alertController, true, null);
         }
     }
 }

@@ -230,9 +230,9 @@ namespace Shell.Classes
 			var franchise = Global.FileManager.GetFranchiseForBrandLetter(brandLetter);
 			Global.ContentManager.SyncModelAssetsAsync(franchise.BrandID, 0);
 
-			var kc = Global.ContentManager.GetKioskContent(Globals.OfflineFolder + "/" + franchise.ID + "_" + franchise.Code, franchise.ID, KioskContextType.FranchiseHome);
+			var kioskContent = Global.ContentManager.GetKioskContent(Globals.OfflineFolder + "/" + franchise.ID + "_" + franchise.Code, franchise.ID, KioskContextType.FranchiseHome);
 
-			Globals.MediaFileSingle m = kc.Background;
+			Globals.MediaFileSingle m = kioskContent.Background;
 			m.AssetPath = (!string.IsNullOrWhiteSpace(m.AssetPath) ? @"" + Globals.OfflineFolder + m.AssetPath : @"" + Globals.OfflineFolder + "/Media/nonexistingfile");
 			Global.FileManager.setIsolatedFileAsString(Globals.GlobalsFilenameForKiosk, m.ToJson());
 
@@ -359,9 +359,9 @@ namespace Shell.Classes
 		private void HandleURLAction(string url)
 		{
 			Console.WriteLine("URL Action!:" + url);
-			using (var a = new UIAlertView(url, null, null, "OK"))
+			using (var alert = new UIAlertView(url, null, null, "OK"))
 			{
-				a.Show();
+				alert.Show();
 			}
 		}
 

@@ -169,22 +169,22 @@ namespace Shell.DAL
 
 		void ManageOfflineFolder()
 		{
-			string offlinePath2 = @"" + Global.FileManager.AppSupportDirectory + @"/" + Globals.OfflineFolder;
-			Directory.CreateDirectory(offlinePath2);
+			string isolatedOfflinePath = @"" + Global.FileManager.AppSupportDirectory + @"/" + Globals.OfflineFolder;
+			Directory.CreateDirectory(isolatedOfflinePath);
 
 			try
 			{
-				string offlinePath6 = Global.FileManager.DocumentsDirectory + @"/" + "Media";
-				string[] filePaths6 = Directory.GetFiles(@"" + offlinePath6 + @"/", "*.*", SearchOption.AllDirectories);
+				string mediaPath = Global.FileManager.DocumentsDirectory + @"/" + "Media";
+				string[] mediaFilePaths = Directory.GetFiles(@"" + mediaPath + @"/", "*.*", SearchOption.AllDirectories);
 				
-					foreach (string filepath1 in filePaths6)
+					foreach (string mediaFilePath in mediaFilePaths)
 					{
-						File.Delete(filepath1);
+						File.Delete(mediaFilePath);
 					}
 
-					Directory.Delete(offlinePath6, true);
+					Directory.Delete(mediaPath, true);
 					
-					Directory.CreateDirectory(offlinePath6);
+					Directory.CreateDirectory(mediaPath);
             
 			}
 			catch
@@ -198,9 +198,9 @@ namespace Shell.DAL
 							   .EnumerateFiles("*.jpg", SearchOption.AllDirectories)
 							   .OrderBy(x => x.Length);
 
-					long ll = list.Aggregate(0L, (acc, f) => acc + f.Length);
+					long offlineImagesSize = list.Aggregate(0L, (acc, f) => acc + f.Length);
 
-					if (ll > offlineFolderSizeThreshold)
+					if (offlineImagesSize > offlineFolderSizeThreshold)
 					{
 						foreach (FileInfo fileinfo in list)
 						{
@@ -385,13 +385,13 @@ namespace Shell.DAL
 						{
 							Directory.CreateDirectory(dirPath.Replace(Globals.OfflineFolder+"/_Media_/", Globals.OfflineFolder+"/Media/"));
 						}
-						foreach (string fpath in Directory.GetFiles(@"" + dirPath + @"/", "*.*", SearchOption.AllDirectories))
+						foreach (string filePath in Directory.GetFiles(@"" + dirPath + @"/", "*.*", SearchOption.AllDirectories))
 						{
-							if (!File.Exists(fpath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/")))
+							if (!File.Exists(filePath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/")))
 							{
 								try //(priority is to copy as much to the new folder as possible, and remaining size is taken care of when not in sync time.
 								{
-									File.Move(fpath, fpath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/"));
+									File.Move(filePath, filePath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/"));
 								}
 								catch
 								{
@@ -424,13 +424,13 @@ namespace Shell.DAL
 					}
 				}
 
-				foreach (string id_f in new List<string>{Globals.BarcodeIconThumbFilename, Globals.BarcodeIconFilename, Globals.BarcodeIconHighlightedFilename, Globals.ScanIconFilename})
+				foreach (string iconFilename in new List<string>{Globals.BarcodeIconThumbFilename, Globals.BarcodeIconFilename, Globals.BarcodeIconHighlightedFilename, Globals.ScanIconFilename})
 				{ 
-					if (File.Exists(offlinePath + @"/Media/" + id_f))
+					if (File.Exists(offlinePath + @"/Media/" + iconFilename))
 					{
-						if (new FileInfo(offlinePath + @"/Media/" + id_f).Length <= 0)
+						if (new FileInfo(offlinePath + @"/Media/" + iconFilename).Length <= 0)
 						{
-							File.Delete(offlinePath + @"/Media/" + id_f);
+							File.Delete(offlinePath + @"/Media/" + iconFilename);
 						}
 					}
 				}

@@ -69,18 +69,18 @@ namespace Shell.Classes.Utils
 									string[] paramSeparated = param.Split ('=');
 									if (paramSeparated.Length == 2)
 									{
-										string a = paramSeparated [0];
+										string key = paramSeparated [0];
 
-										if (a == UrlParamUtils.ProductUrl)
+										if (key == UrlParamUtils.ProductUrl)
 										{
 											// Deprecated
 											urlParam = paramSeparated [1];
 										}
-										else if (a == UrlParamUtils.ProductId)
+										else if (key == UrlParamUtils.ProductId)
 										{
 											// Deprecated
 										}
-										else if (a == UrlParamUtils.ProductUrlSlug)
+										else if (key == UrlParamUtils.ProductUrlSlug)
 										{
 											// Deprecated
 										}
