@@ -27,11 +27,10 @@ namespace Cyvirel.Utilities.Common.networking {
             Task.Run(async () => {
                 Task<UdpReceiveResult> task = null;
                 while (true) {
-                    var time = TimeSpan.FromSeconds(10);
                     if (task == null) task = _listener.ReceiveAsync();
                     // After a timeout or a cancelled delay, task still holds the same pending
                     // receive, so it is awaited again instead of starting a second ReceiveAsync.
-                    if (task != await Task.WhenAny(task, Task.Delay(time, _tokenSource.Token))) continue;
+                    if (task != await Task.WhenAny(task, Task.Delay(TimeSpan.FromSeconds(10), _tokenSource.Token))) continue;
                     var result = task.Result;
                     // Clearing task makes the next pass start a fresh receive.
                     task = null;

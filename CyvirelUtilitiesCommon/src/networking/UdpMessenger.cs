@@ -118,7 +118,6 @@ namespace Cyvirel.Utilities.Common.networking {
         }
 
         public void BroadcastMessage(string appId, string targetServerName, string signal, bool isAckRequired, Action<IPEndPoint> ackCallback = null) {
-            var id = Interlocked.Increment(ref _counter);
             var message = new Message();
             message.SenderName = _serverName;
             message.AppId = appId;
@@ -128,7 +127,7 @@ namespace Cyvirel.Utilities.Common.networking {
             message.IsBroadcast = true;
             message.Signal = signal;
             // Ids come from the incremented counter, so the first broadcast gets 1.
-            message.Id = id;
+            message.Id = Interlocked.Increment(ref _counter);
             message.AckCallback = ackCallback;
             // Untracked messages are never resent, and their ackCallback is never invoked.
             if (isAckRequired) _sentMessages[message.Id] = message;

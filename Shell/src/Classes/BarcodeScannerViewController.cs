@@ -170,10 +170,10 @@ namespace Shell.Classes
 				var msg = ScanMode == "VIN"? Globals.ScanningVINReadError: Globals.ScanningBarcodeReadError;
 			
 				InvokeOnMainThread(() => {
-					BrandedAlertView alertView = new BrandedAlertView(msg, new string[] { Globals.StatusDecodeNoInternetRetry }, new Action(
+					new BrandedAlertView(msg, new string[] { Globals.StatusDecodeNoInternetRetry },
 						() => {
 							decoded = false;
-							scannerView.StartScanning(HandleScanResult, _ScanningOptions); }));
+							scannerView.StartScanning(HandleScanResult, _ScanningOptions); });
 					});
 
 				focusTimer.Invalidate();

@@ -233,19 +233,19 @@ namespace Shell.Classes
 			var kioskContent = Global.ContentManager.GetKioskContent(Globals.OfflineFolder + "/" + franchise.ID + "_" + franchise.Code, franchise.ID, KioskContextType.FranchiseHome);
 
 			Globals.MediaFileSingle m = kioskContent.Background;
-			m.AssetPath = (!string.IsNullOrWhiteSpace(m.AssetPath) ? @"" + Globals.OfflineFolder + m.AssetPath : @"" + Globals.OfflineFolder + "/Media/nonexistingfile");
+			m.AssetPath = (!string.IsNullOrWhiteSpace(m.AssetPath) ? Globals.OfflineFolder + m.AssetPath : Globals.OfflineFolder + "/Media/nonexistingfile");
 			Global.FileManager.setIsolatedFileAsString(Globals.GlobalsFilenameForKiosk, m.ToJson());
 
 			var thumbnailSet = Global.ContentManager.GetConsistentThumbnailSet();
 
 			m = Global.ContentManager.GetOfflineAsset("thumbnailseta", @"Consistent" + "/" + thumbnailSet.Key + "_" + Globals.RequestAssetTypeThumbnailA, "N");
-			m.AssetPath = (!string.IsNullOrWhiteSpace(m.AssetPath) ? @"" + Globals.OfflineFolder + m.AssetPath : @"" + Globals.OfflineFolder + "/Media/nonexistingfile");
+			m.AssetPath = (!string.IsNullOrWhiteSpace(m.AssetPath) ? Globals.OfflineFolder + m.AssetPath : Globals.OfflineFolder + "/Media/nonexistingfile");
 			Global.FileManager.setIsolatedFileAsString(Globals.ConsistentThumbnailSetAFilenameForKiosk, m.ToJson());
 			m = Global.ContentManager.GetOfflineAsset("thumbnailsetb", @"Consistent" + "/" + thumbnailSet.Key + "_" + Globals.RequestAssetTypeThumbnailB, "N");
-			m.AssetPath = (!string.IsNullOrWhiteSpace(m.AssetPath) ? @"" + Globals.OfflineFolder + m.AssetPath : @"" + Globals.OfflineFolder + "/Media/nonexistingfile");
+			m.AssetPath = (!string.IsNullOrWhiteSpace(m.AssetPath) ? Globals.OfflineFolder + m.AssetPath : Globals.OfflineFolder + "/Media/nonexistingfile");
 			Global.FileManager.setIsolatedFileAsString(Globals.ConsistentThumbnailSetBFilenameForKiosk, m.ToJson());
 			m = Global.ContentManager.GetOfflineAsset("thumbnailsetc", @"Consistent" + "/" + thumbnailSet.Key + "_" + Globals.RequestAssetTypeThumbnailC, "N");
-			m.AssetPath = (!string.IsNullOrWhiteSpace(m.AssetPath) ? @"" + Globals.OfflineFolder + m.AssetPath : @"" + Globals.OfflineFolder + "/Media/nonexistingfile");
+			m.AssetPath = (!string.IsNullOrWhiteSpace(m.AssetPath) ? Globals.OfflineFolder + m.AssetPath : Globals.OfflineFolder + "/Media/nonexistingfile");
 			Global.FileManager.setIsolatedFileAsString(Globals.ConsistentThumbnailSetCFilenameForKiosk, m.ToJson());
 
 			List<VehicleListItem> items = new List<VehicleListItem>();
@@ -261,7 +261,7 @@ namespace Shell.Classes
 				VehicleListItem item = new VehicleListItem();
 				item.License = model.TextContent;
 				item.BackgroundImageFilePath = (!string.IsNullOrWhiteSpace(model.AssetPath) ? Globals.OfflineFolder + model.AssetPath : Globals.OfflineFolder + "/Media/nonexistingfile");
-				item.videoClipPath = @"" + item.BackgroundImageFilePath.Replace("Thumbnail", "Video");
+				item.videoClipPath = item.BackgroundImageFilePath.Replace("Thumbnail", "Video");
 				item.thumbnailHint = model.Hints;
 				item.trackingType = model.Tracking;
 				item.ExtAppId = model.ExtAppID;
@@ -274,8 +274,7 @@ namespace Shell.Classes
 			VehicleListOrder vehiclelistorder = new VehicleListOrder();
 			vehiclelistorder.Items = items;
 			bool isTileMode = isplayoutMode == Globals.ISPLayoutMode.Tile;
-			int shufflemode = isTileMode ? 0 : int.MaxValue;
-			vehiclelistorder.ShuffleMode = shufflemode;
+			vehiclelistorder.ShuffleMode = isTileMode ? 0 : int.MaxValue;
 			vehiclelistorder.initializeRandomList();
 
 			XmlSerializer vehiclelistSerializer = new XmlSerializer(vehiclelistorder.GetType());
@@ -296,7 +295,7 @@ namespace Shell.Classes
 				VehicleListItem item = new VehicleListItem();
 				item.License = model.TextContent;
 				item.BackgroundImageFilePath = (!string.IsNullOrWhiteSpace(model.AssetPath) ? Globals.OfflineFolder + model.AssetPath : Globals.OfflineFolder + "/Media/nonexistingfile");
-				item.videoClipPath = @"" + item.BackgroundImageFilePath.Replace("Thumbnail", "Video");
+				item.videoClipPath = item.BackgroundImageFilePath.Replace("Thumbnail", "Video");
 				item.thumbnailHint = model.Hints;
 				item.trackingType = model.Tracking;
 				item.ExtAppId = model.ExtAppID;
@@ -308,8 +307,7 @@ namespace Shell.Classes
 			}
 			vehiclelistorder = new VehicleListOrder();
 			vehiclelistorder.Items = items;
-			shufflemode = isTileMode ? 0 : int.MaxValue;
-			vehiclelistorder.ShuffleMode = shufflemode;
+			vehiclelistorder.ShuffleMode = isTileMode ? 0 : int.MaxValue;
 			vehiclelistorder.initializeRandomList();
 
 			vehiclelistSerializer = new XmlSerializer(vehiclelistorder.GetType());
@@ -330,7 +328,7 @@ namespace Shell.Classes
 				VehicleListItem item = new VehicleListItem();
 				item.License = model.TextContent;
 				item.BackgroundImageFilePath = (!string.IsNullOrWhiteSpace(model.AssetPath) ? Globals.OfflineFolder + model.AssetPath : Globals.OfflineFolder + "/Media/nonexistingfile");
-				item.videoClipPath = @"" + item.BackgroundImageFilePath.Replace("Thumbnail", "Video");
+				item.videoClipPath = item.BackgroundImageFilePath.Replace("Thumbnail", "Video");
 				item.thumbnailHint = model.Hints;
 				item.trackingType = model.Tracking;
 				item.ExtAppId = model.ExtAppID;
@@ -342,8 +340,7 @@ namespace Shell.Classes
 			}
 			vehiclelistorder = new VehicleListOrder();
 			vehiclelistorder.Items = items;
-			shufflemode = isTileMode ? 0 : int.MaxValue;
-			vehiclelistorder.ShuffleMode = shufflemode;
+			vehiclelistorder.ShuffleMode = isTileMode ? 0 : int.MaxValue;
 			vehiclelistorder.initializeRandomList();
 
 			vehiclelistSerializer = new XmlSerializer(vehiclelistorder.GetType());

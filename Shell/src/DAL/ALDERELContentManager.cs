@@ -133,7 +133,7 @@ namespace Shell.DAL
 		void DownloadAsset(string url)
 		{
 			string filename = Path.GetFileName(url);
-			string filePath = @"" + offlinePath + url;
+			string filePath = offlinePath + url;
 			string absolutePath = Path.GetFullPath(filePath).Replace(filename, "");
 
 			if (!Directory.Exists(absolutePath))
@@ -169,13 +169,13 @@ namespace Shell.DAL
 
 		void ManageOfflineFolder()
 		{
-			string isolatedOfflinePath = @"" + Global.FileManager.AppSupportDirectory + @"/" + Globals.OfflineFolder;
+			string isolatedOfflinePath = Global.FileManager.AppSupportDirectory + @"/" + Globals.OfflineFolder;
 			Directory.CreateDirectory(isolatedOfflinePath);
 
 			try
 			{
 				string mediaPath = Global.FileManager.DocumentsDirectory + @"/" + "Media";
-				string[] mediaFilePaths = Directory.GetFiles(@"" + mediaPath + @"/", "*.*", SearchOption.AllDirectories);
+				string[] mediaFilePaths = Directory.GetFiles(mediaPath + @"/", "*.*", SearchOption.AllDirectories);
 				
 					foreach (string mediaFilePath in mediaFilePaths)
 					{
@@ -190,31 +190,28 @@ namespace Shell.DAL
 			catch
 			{
 			}
-			if (true)
+			try
 			{
-				try
+				var list = new DirectoryInfo(offlinePath + @"/")
+						   .EnumerateFiles("*.jpg", SearchOption.AllDirectories)
+						   .OrderBy(x => x.Length);
+
+				long offlineImagesSize = list.Aggregate(0L, (acc, f) => acc + f.Length);
+
+				if (offlineImagesSize > offlineFolderSizeThreshold)
 				{
-					var list = new DirectoryInfo(@"" + offlinePath + @"/")
-							   .EnumerateFiles("*.jpg", SearchOption.AllDirectories)
-							   .OrderBy(x => x.Length);
-
-					long offlineImagesSize = list.Aggregate(0L, (acc, f) => acc + f.Length);
-
-					if (offlineImagesSize > offlineFolderSizeThreshold)
+					foreach (FileInfo fileinfo in list)
 					{
-						foreach (FileInfo fileinfo in list)
+						if ((fileinfo.FullName.IndexOf(Globals.OfflineLogos) < 0))
 						{
-							if ((fileinfo.FullName.IndexOf(@"" + Globals.OfflineLogos) < 0))
-							{
-								System.IO.File.Delete(fileinfo.FullName);
-								fileinfo.Delete();
-							}
+							System.IO.File.Delete(fileinfo.FullName);
+							fileinfo.Delete();
 						}
 					}
 				}
-				catch
-				{
-				}
+			}
+			catch
+			{
 			}
 		}
 
@@ -277,7 +274,7 @@ namespace Shell.DAL
 						if (!File.Exists(localPath))
 						{
 							string filename = Path.GetFileName(brand.Logo);
-							string filePath = @"" + offlinePath + brand.Logo;
+							string filePath = offlinePath + brand.Logo;
 							string absolutePath = System.IO.Path.GetFullPath(filePath).Replace(filename, "");
 							
 							if (!Directory.Exists(absolutePath))
@@ -331,8 +328,7 @@ namespace Shell.DAL
 
 								if (File.Exists(localPath))
 								{
-									byte[] imageBytes = null;									
-									imageBytes = File.ReadAllBytes(localPath);
+									byte[] imageBytes = File.ReadAllBytes(localPath);
 									Global.FileManager.SaveIsolatedFile("offline/" + vehicle.AssetPath, imageBytes);
 									if (File.Exists(localPath)){ File.Delete(localPath); }
 									continue;
@@ -372,20 +368,20 @@ namespace Shell.DAL
 				{
 					Directory.Move(offlinePath + @"/Media/", offlinePath + @"/_Media_/");
 				}
-				while ((Directory.Exists(@"" + offlinePath + @"/_Media_/"))&&(!bl_failed))
+				while ((Directory.Exists(offlinePath + @"/_Media_/"))&&(!bl_failed))
 				{
 					int count;
 					if (!Directory.Exists(offlinePath + @"/Media/"))
 					{
 						Directory.CreateDirectory(offlinePath + @"/Media/");
 					}
-					foreach (string dirPath in Directory.GetDirectories(@"" + offlinePath + @"/_Media_/", "*", SearchOption.AllDirectories).Append(offlinePath + @"/_Media_"))
+					foreach (string dirPath in Directory.GetDirectories(offlinePath + @"/_Media_/", "*", SearchOption.AllDirectories).Append(offlinePath + @"/_Media_"))
 					{
 						if (!Directory.Exists(dirPath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/")))
 						{
 							Directory.CreateDirectory(dirPath.Replace(Globals.OfflineFolder+"/_Media_/", Globals.OfflineFolder+"/Media/"));
 						}
-						foreach (string filePath in Directory.GetFiles(@"" + dirPath + @"/", "*.*", SearchOption.AllDirectories))
+						foreach (string filePath in Directory.GetFiles(dirPath + @"/", "*.*", SearchOption.AllDirectories))
 						{
 							if (!File.Exists(filePath.Replace(Globals.OfflineFolder + "/_Media_/", Globals.OfflineFolder + "/Media/")))
 							{
@@ -399,15 +395,15 @@ namespace Shell.DAL
 							}
 						}
 					}
-					count = Directory.GetFiles(@"" + offlinePath + @"/_Media_/", "*.*", SearchOption.AllDirectories).Length;
+					count = Directory.GetFiles(offlinePath + @"/_Media_/", "*.*", SearchOption.AllDirectories).Length;
 					if (count <= 0)
 					{
-						Directory.Delete(@"" + offlinePath + @"/_Media_/", true);
+						Directory.Delete(offlinePath + @"/_Media_/", true);
 					}
 
 					try
 					{ 
-						dir_equal = Directory.GetDirectories(@"" + offlinePath + @"/Media/", "*.*", SearchOption.AllDirectories).Length == Directory.GetDirectories(@"" + offlinePath + @"/_Media_Backup_/", "*.*", SearchOption.AllDirectories).Length;
+						dir_equal = Directory.GetDirectories(offlinePath + @"/Media/", "*.*", SearchOption.AllDirectories).Length == Directory.GetDirectories(offlinePath + @"/_Media_Backup_/", "*.*", SearchOption.AllDirectories).Length;
 					}
 					catch { } //if first time => no old directory.
 					if ((count_back++ > 100)&&(dir_equal))
@@ -473,7 +469,7 @@ namespace Shell.DAL
 						if (!File.Exists(localPath))
 						{
 							string filename = Path.GetFileName(brand.Logo);
-							string filePath = @"" + offlinePath + brand.Logo;
+							string filePath = offlinePath + brand.Logo;
 							string absolutePath = System.IO.Path.GetFullPath(filePath).Replace(filename, "");
 
 							if (!Directory.Exists(absolutePath))
