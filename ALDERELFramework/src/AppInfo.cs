@@ -1,5 +1,5 @@
 /*
- * Holds an app's ID, version and URL in private fields that callers fill through write-only
+ * Holds an app's ID, version and URL in private fields that callers fill through
  * setters, and declares XML serialization support through IXmlSerializable.
  */
 namespace ALDEREL.Framework

@@ -1,6 +1,6 @@
 /*
  * Describes a brand by integer ID, name, code, type and year, together with its list of Model
- * objects. Each value goes in through a write-only setter, and the class declares
+ * objects. Each value goes in through a setter, and the class declares
  * IXmlSerializable.
  */
 namespace ALDEREL.Framework 

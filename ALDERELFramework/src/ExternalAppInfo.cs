@@ -1,7 +1,7 @@
 /*
  * Describes a companion app tied to a BrandID and FamilyID pair, with button and body text plus a
  * web URL, an Android URL, an Android app ID and an iOS app ID. Every value is stored through a
- * write-only setter.
+ * setter.
  */
 namespace ALDEREL.Framework
 {

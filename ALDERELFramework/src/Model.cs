@@ -1,6 +1,6 @@
 /*
  * Describes one model line by BrandID, FamilyID, name and year, plus truck and towing flags.
- * Values go in through write-only setters, and the class declares IXmlSerializable.
+ * Values go in through setters, and the class declares IXmlSerializable.
  */
 namespace ALDEREL.Framework
 {

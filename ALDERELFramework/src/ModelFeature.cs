@@ -1,6 +1,6 @@
 /*
  * Groups a list of VehicleFeature entries under a BrandID, FamilyID and model name. Values arrive
- * through write-only setters, and the class declares both IXmlSerializable and ICloneable.
+ * through setters, and the class declares both IXmlSerializable and ICloneable.
  */
 namespace ALDEREL.Framework
 {

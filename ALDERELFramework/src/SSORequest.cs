@@ -1,5 +1,5 @@
 /*
- * Carries one passcode for a single sign-on request, set write-only.
+ * Carries one passcode for a single sign-on request.
  */
 namespace ALDEREL.Framework
 {

@@ -1,6 +1,6 @@
 /*
  * Carries the user ID, password and dealer code for single sign-on, each stored through a
- * write-only setter.
+ * setter.
  */
 namespace ALDEREL.Framework
 {

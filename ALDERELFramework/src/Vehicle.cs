@@ -1,7 +1,7 @@
 /*
  * Flat record for one vehicle, keyed by VIN. It combines brand and family IDs, body type, colour,
  * image URLs, pricing, fuel, occupancy, towing, availability and several flags. Every field is
- * private and filled through a write-only setter, so a Vehicle is built by setting its properties
+ * private and filled through a setter, so a Vehicle is built by setting its properties
  * one at a time. VehicleHighlight holds one as its base information.
  */
 namespace ALDEREL.Framework

@@ -1,6 +1,6 @@
 /*
  * Describes one feature by category, feature and feature-detail integer IDs, plus a title,
- * description and asset URL. Values go in through write-only setters. The class declares
+ * description and asset URL. Values go in through setters. The class declares
  * IXmlSerializable and ICloneable and is used in the feature lists of ModelFeature and
  * VehicleHighlight.
  */

@@ -1,6 +1,6 @@
 /*
  * Bundles a Vehicle with its model-level and VIN-level feature lists, its specifications and a
- * linked ExternalAppInfo. Each part is assigned by reference through a write-only setter.
+ * linked ExternalAppInfo. Each part is assigned by reference through a setter.
  */
 namespace ALDEREL.Framework
 {
@@ -9,9 +9,6 @@ namespace ALDEREL.Framework
 	public class VehicleHighlight
 	{
 		private Vehicle _BaseInfo;
-		/// <summary>
-		/// These fields carry no access modifier, so they are private by default in C#.
-		/// </summary>
 		List<VehicleFeature> _ModelFeatures;
 		List<VehicleFeature> _VINFeatures;
 		List<VehicleSpec> _Specs;

@@ -1,5 +1,5 @@
 /*
- * Holds one specification as category, name and value strings, each set through a write-only
+ * Holds one specification as category, name and value strings, each set through a
  * setter.
  */
 namespace ALDEREL.Framework
